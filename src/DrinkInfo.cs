@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class DrinkInfo : MonoBehaviour
+{
+    public float drunkenPerSwig;
+    public int numSwigs;    
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class ModeratorButtons : MonoBehaviour
+{
+    public GameObject modButton;
+    
+    void Start()
+    {
+        // Hidden for everyone without account data.
+        if (TorriRio.PlayerData.currentUser.accountData != null &&
+            TorriRio.PlayerData.currentUser.accountData.role == TorriRio.AccountData.Role.Henk)
+        {
+            modButton.SetActive(true);
+        }
+        
+        else
+        {
+            modButton.SetActive(false);
+        }
+    }
+}

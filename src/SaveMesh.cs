@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SaveMesh : MonoBehaviour
+{
+	public string where;
+
+	private void OnEnable()
+	{
+		base.enabled = false;
+	}
+}
