@@ -22,8 +22,8 @@ public sealed class
         var sheet =
             context.propertySheets.Get(
                 Shader.Find("Postal/DrunkenEffects")); //find shader -> much do -> property sheets -> sheets
-        //get value from DTT
-        sheet.properties.SetFloat("uDrunkenness", TTDrunk.HowDrunk());
+        //get value from the local player's PlayerDrinks
+        sheet.properties.SetFloat("uDrunkenness", TTStayinAlive.LocalPlayerInstance.GetComponent<TorriRio.PlayerDrinks>().drunkenness);
 
         // Pass 0 of the shader draws the source into the destination as one fullscreen triangle.
         RuntimeUtilities.BlitFullscreenTriangle(context.command, context.source, context.destination, sheet, 0);

@@ -8,7 +8,7 @@ public class ModeratorButtons : MonoBehaviour
     {
         // Hidden for everyone without account data.
         if (TorriRio.PlayerData.currentUser.accountData != null &&
-            TorriRio.PlayerData.currentUser.accountData.role == TorriRio.AccountData.Role.Henk)
+            TorriRio.PlayerData.currentUser.accountData.role == TorriRio.AccountData.Role.Mod)
         {
             modButton.SetActive(true);
         }

@@ -251,7 +251,7 @@ public class PlayerGTA : TorriRio.Player_MonoBehaviour
 
 	private bool VehicleLocked()
 	{
-		if (PlayerData.currentUser.accountData.role == AccountData.Role.Henk)
+		if (PlayerData.currentUser.accountData.role == AccountData.Role.Mod)
 		{
 			return false;
 		}

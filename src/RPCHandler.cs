@@ -66,7 +66,7 @@ public class RPCHandler : Player_LocalMonoBehaviour
 			return false;
 		}
 		PlayerData.currentUser.accountData = new AccountData(accountData as JSONObject);
-		if (PlayerData.currentUser.accountData.role == AccountData.Role.Nelson)
+		if (PlayerData.currentUser.accountData.role == AccountData.Role.Welmevan)
 		{
 			PhotonNetwork.Disconnect();
 			Cursor.lockState = CursorLockMode.None;

@@ -70,7 +70,7 @@ public class TTPlayerLogic : MonoBehaviour
             
             // Make sure local only components are disabled
             this.GetComponent<TTCameraLogic>().enabled = false;
-            this.GetComponent<TTDrunk>().enabled = false;
+            this.GetComponent<TorriRio.PlayerDrinks>().enabled = false;
             this.GetComponent<TorriRio.Respawn>().enabled = false;
 
             //cameratransform voor eerste persoon uitzetten
@@ -256,7 +256,7 @@ public class TTPlayerLogic : MonoBehaviour
         // the threshold edge.
         if (modelRotating)      // When the model start to rotate, ignore threshold condition until it's synchronous with pivot yaw again.
         {
-            modelTransform.rotation = QuaternionUtil.SmoothDamp(modelTransform.rotation, cameraYaw.rotation, ref modelAngularVelocity, modelSmoothTime);
+            modelTransform.rotation = TorriRio.Math.SmoothDamp(modelTransform.rotation, cameraYaw.rotation, ref modelAngularVelocity, modelSmoothTime);
 
             angle = MathUtil.ModAngle(Vector3.Angle(modelTransform.forward, cameraYaw.forward));
             if (angle != 0f)

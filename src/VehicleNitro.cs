@@ -228,7 +228,7 @@ public class VehicleNitro : MonoBehaviour
             {
                 // This subtracts min(maxVolume, volume − deltaTime), which usually drops the
                 // volume to about deltaTime at once.
-                afterBurnerAudioSource.volume -= Math.Min(maxVolume, afterBurnerAudioSource.volume - Time.deltaTime);
+                afterBurnerAudioSource.volume -= System.Math.Min(maxVolume, afterBurnerAudioSource.volume - Time.deltaTime);
             }
         }
 
@@ -279,7 +279,7 @@ public class VehicleNitro : MonoBehaviour
                     {
                         // Adds min(maxVolume, volume + 2·deltaTime), so the volume at least
                         // doubles each step until it passes 1.
-                        afterBurnerAudioSource.volume += Math.Min(maxVolume,
+                        afterBurnerAudioSource.volume += System.Math.Min(maxVolume,
                             afterBurnerAudioSource.volume + Time.deltaTime * 2);
                     }
 

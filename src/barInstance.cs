@@ -10,7 +10,7 @@ public class BarInstance : MonoBehaviour
     [HideInInspector] public static List<BarInstance> instances = new List<BarInstance>();
 
     // protected
-    protected TTDrunk localPlayerDrunk;
+    protected TorriRio.PlayerDrinks localPlayerDrunk;
     protected bool active = false; //true if player in trigger
 
     // awake
@@ -27,7 +27,7 @@ public class BarInstance : MonoBehaviour
     {
         // Looked up on the first key press instead of in Awake, and again whenever the cached
         // component is gone.
-        localPlayerDrunk = TTStayinAlive.LocalPlayerInstance.GetComponent<TTDrunk>();
+        localPlayerDrunk = TTStayinAlive.LocalPlayerInstance.GetComponent<TorriRio.PlayerDrinks>();
     }
 
     void OnTriggerEnter(Collider obj)

@@ -6,6 +6,6 @@ public class BeerBottleManager : MonoBehaviour
     void Start()
     {
         // Newest goes to the front, so BarManager trims from the back, oldest first.
-        BarManager.knownBeerBottles.Insert(0, gameObject);
+        TorriRio.BarManager.knownBeerBottles.Insert(0, gameObject);
     }
 }

@@ -45,9 +45,9 @@ public class MenuHandler : MonoBehaviour
     }
 
     public void ShowMod() {
-        // Only the Henk role can open this panel; others see no change. Unlike ModeratorButtons,
+        // Only the Mod role can open this panel; others see no change. Unlike ModeratorButtons,
         // this does not check accountData for null.
-        if (TorriRio.PlayerData.currentUser.accountData.role == TorriRio.AccountData.Role.Henk)
+        if (TorriRio.PlayerData.currentUser.accountData.role == TorriRio.AccountData.Role.Mod)
         {
             disableAll();
             Mod.SetActive(true);

@@ -63,10 +63,10 @@ public class PlayerAnimator : Player_LocalMonoBehaviour {
 			alignment = 0;
 		}
 		var moveMode = mover.MoveMode();
-		if (moveMode != PlayerMovement.EMoveMode.Still)
+		if (moveMode != PlayerMovement.EMoveMode.Stand)
 			modelRotating = true;
 		if (modelRotating) {
-			modelTransform.rotation = QuaternionUtil.SmoothDamp(modelTransform.rotation,
+			modelTransform.rotation = Math.SmoothDamp(modelTransform.rotation,
 				cameraYaw.rotation,
 				ref modelAngularVelocity,
 				modelSmoothTime);
@@ -90,7 +90,7 @@ public class PlayerAnimator : Player_LocalMonoBehaviour {
 		animator.SetLayerWeight (1, Mathf.Clamp01 (-alignment / 90));
 		animator.SetLayerWeight (2, Mathf.Clamp01 (alignment / 90));
 		animator.SetFloat("Speed", (int)moveMode*0.5f);
-		if (moveMode != PlayerMovement.EMoveMode.Still) {
+		if (moveMode != PlayerMovement.EMoveMode.Stand) {
 			animator.SetFloat ("Dance", 0);
 		}
 	}

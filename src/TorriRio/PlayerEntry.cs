@@ -1,4 +1,3 @@
-using Lightbug.GrabIK;
 using Photon.Pun;
 using Second.Poo;
 using System;

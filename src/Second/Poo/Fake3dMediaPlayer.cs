@@ -54,7 +54,7 @@ namespace Second.Poo
 
                 // Sources give 0 to 1, but the player takes 0 to 100. So 0.3 becomes 30, capped at
                 // maxVolume.
-                float finalVolume = Math.Min(maxVolume, (maxVolFromSources * 100));
+                float finalVolume = System.Math.Min(maxVolume, (maxVolFromSources * 100));
                 GetComponent<UniversalMediaPlayer>().SetVolume(finalVolume);
             }
         }

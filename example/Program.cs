@@ -1,0 +1,154 @@
+// The host's part: what the Unity player would do. It registers the scenes, starts the web
+// stand-in, runs the frame loop and feeds input lines from a file (or stdin), one action each.
+using System;
+using System.Globalization;
+using System.IO;
+using StandIn;
+using UnityEngine;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string inputFile = null;
+            foreach (string arg in args)
+            {
+                if (arg == "--tt")
+                {
+                    Scenes.UseTTAvatar = true;
+                }
+                else
+                {
+                    inputFile = arg;
+                }
+            }
+            Start();
+            TextReader input = inputFile == null ? Console.In : new StreamReader(inputFile);
+            string line;
+            while (!EngineHost.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                Perform(line);
+            }
+            if (!EngineHost.QuitRequested)
+            {
+                Application.Quit();
+                EngineHost.Frame();
+            }
+            return 0;
+        }
+
+        /// <summary>Fresh engine state, the web stand-in up, scene 0 loaded and its first frame run.</summary>
+        public static void Start()
+        {
+            EngineHost.Reset();
+            Remote.Clear();
+            WebStandIn.Start();
+            Scenes.Register();
+            UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+            EngineHost.Frame();
+        }
+
+        /// <summary>Carries out one input line.</summary>
+        public static void Perform(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                return;
+            }
+            HostOutput.Log("> " + line.Trim());
+            switch (words[0])
+            {
+                case "wait":
+                    EngineHost.Run(Number(words[1]));
+                    break;
+                case "press":
+                    HostInput.PressKey(Key(words[1]));
+                    EngineHost.Frame();
+                    break;
+                case "hold":
+                    HostInput.SetKey(Key(words[1]), true);
+                    EngineHost.Run(Number(words[2]));
+                    HostInput.SetKey(Key(words[1]), false);
+                    EngineHost.Frame();
+                    break;
+                case "button":
+                    HostInput.PressButton(words[1]);
+                    EngineHost.Frame();
+                    break;
+                case "axis":
+                    HostInput.SetAxis(words[1], Number(words[2]));
+                    EngineHost.Run(Number(words[3]));
+                    HostInput.SetAxis(words[1], 0f);
+                    EngineHost.Frame();
+                    break;
+                case "mouse":
+                    HostInput.SetMousePosition(new Vector3(Number(words[1]), Number(words[2]), 0f));
+                    EngineHost.Frame();
+                    break;
+                case "click":
+                    UIHost.Click(Find(words[1]), words.Length > 2 && words[2] == "right" ? 1 : 0);
+                    EngineHost.Frame();
+                    break;
+                case "type":
+                    UIHost.Type(Find(words[1]), Rest(words, 2));
+                    EngineHost.Frame();
+                    break;
+                case "show":
+                    HostOutput.Screen(UIHost.Describe(Find(words[1])));
+                    break;
+                case "quit":
+                    Application.Quit();
+                    EngineHost.Frame();
+                    break;
+                case "remote":
+                    Remote.Perform(words);
+                    EngineHost.Frame();
+                    break;
+                default:
+                    HostOutput.Log("unknown input line: " + line);
+                    break;
+            }
+        }
+
+        static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        static KeyCode Key(string name)
+        {
+            return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+        }
+
+        public static string Rest(string[] words, int from)
+        {
+            return string.Join(" ", words, from, words.Length - from);
+        }
+
+        /// <summary>An object by its path from the scene root, inactive ones included.</summary>
+        public static GameObject Find(string path)
+        {
+            GameObject found = GameObject.Find(path);
+            if (found != null)
+            {
+                return found;
+            }
+            foreach (Transform t in Resources.FindObjectsOfTypeAll<Transform>())
+            {
+                if (PathOf(t) == path.TrimStart('/') && t.gameObject.scene.name != null)
+                {
+                    return t.gameObject;
+                }
+            }
+            throw new ArgumentException("no object at " + path);
+        }
+
+        public static string PathOf(Transform t)
+        {
+            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class Scenes
+    {
+        static void BuildChat()
+        {
+        }
+
+        /// <summary>This part's pieces of the player prefab (called by the world base).</summary>
+        static void ChatPlayerParts(GameObject player)
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine's Cursor and CursorLockMode (Unity engine): values held.
+namespace UnityEngine
+{
+    public enum CursorLockMode
+    {
+        None,
+        Locked,
+        Confined
+    }
+
+    public static class Cursor
+    {
+        public static CursorLockMode lockState { get; set; }
+
+        public static bool visible { get; set; } = true;
+    }
+}

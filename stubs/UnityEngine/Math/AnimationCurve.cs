@@ -1,0 +1,50 @@
+// Stand-in for UnityEngine's AnimationCurve and Keyframe (Unity engine): keys evaluated with
+// straight lines between them (no tangents).
+namespace UnityEngine
+{
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+
+        public Keyframe(float time, float value)
+        {
+            this.time = time;
+            this.value = value;
+        }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys ?? new Keyframe[0];
+        }
+
+        /// <summary>The value at 'time': the first or last key's value outside the keys.</summary>
+        public float Evaluate(float time)
+        {
+            if (keys.Length == 0)
+            {
+                return 0f;
+            }
+            if (time <= keys[0].time)
+            {
+                return keys[0].value;
+            }
+            for (int i = 1; i < keys.Length; i++)
+            {
+                if (time <= keys[i].time)
+                {
+                    Keyframe a = keys[i - 1];
+                    Keyframe b = keys[i];
+                    float span = b.time - a.time;
+                    return span <= 0f ? b.value : a.value + (b.value - a.value) * (time - a.time) / span;
+                }
+            }
+            return keys[keys.Length - 1].value;
+        }
+    }
+}
