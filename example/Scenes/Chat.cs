@@ -1,16 +1,218 @@
+// The chat part of the world scene: the chat window (ChatGui on the "ChatScripts" object with its
+// panel, input, channel toggles, settings tabs and scroll panel), the player list with its row
+// prefab, the moderation panel (RPCController) and the player prefab's talking head and RPC handler.
+using System;
+using System.Reflection;
+using Second.Poo;
+using StandIn;
+using TMPro;
+using TorriRio;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Example
 {
     public static partial class Scenes
     {
+        /// <summary>The channels the chat window subscribes to on connect (the first one is shown).</summary>
+        static readonly string[] ChatChannels = { "Global", "Party" };
+
         static void BuildChat()
         {
+            if (UnityEngine.Object.FindObjectOfType<EventSystem>() == null)
+            {
+                Make("EventSystem", null, typeof(EventSystem));
+            }
+            GameObject chat = Make("Chat", null, typeof(RectTransform));
+            chat.tag = "ChatScripts";
+            ChatGui gui = chat.AddComponent<ChatGui>();
+            ChatSettings settings = chat.AddComponent<ChatSettings>();
+
+            Transform panel = Make("ChatPanel", chat.transform, typeof(RectTransform), typeof(CanvasGroup)).transform;
+            Transform tabs = Make("Tabs", panel, typeof(RectTransform)).transform;
+            ChatButton("ChatTab", tabs, settings.SetChatTab);
+            ChatButton("SettingsTab", tabs, settings.SetSettingsTab);
+            Transform chatTab = Make("ChatTab", panel, typeof(RectTransform)).transform;
+            InputField input = Make<InputField>("Input", chatTab);
+            input.onEndEdit.AddListener(s => gui.OnEnterSend());
+            ChatButton("Send", chatTab, gui.OnClickSend);
+            Toggle channelToggle = ChatToggle("ChannelToggle", Make("Channels", chatTab, typeof(RectTransform)).transform, true, null);
+            channelToggle.gameObject.AddComponent<ChannelSelector>();
+            ChatText("Label", channelToggle.transform, "");
+            GameObject alwaysShow = ChatToggle("AlwaysShow", panel, false, null).gameObject;
+
+            GameObject scroll = Make("ScrollPanel", chat.transform, typeof(RectTransform), typeof(CanvasGroup), typeof(ScrollRect));
+            Text channelText = ChatText("ChatText", scroll.transform, "");
+            scroll.GetComponent<ScrollRect>().content = channelText.rectTransform;
+            Text count = ChatText("PlayerCount", chat.transform, "");
+
+            PlayerListWidget list = Make<PlayerListWidget>("PlayerList", chat.transform);
+            ChatSet(list, "content", Make("Content", list.transform, typeof(RectTransform)).transform);
+            ChatSet(list, "rowPrefab", ChatRowPrefab());
+
+            settings.chatTab = chatTab.gameObject;
+            settings.chatText = channelText.gameObject;
+            gui.AlwaysShow = alwaysShow;
+            gui.ScrollPanel = scroll;
+            gui.PlayerCount = count;
+            GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
+            gui.gameManager = manager != null ? manager.gameObject : null;
+            ChatSet(gui, "ChannelsToJoinOnConnect", ChatChannels.Clone());
+            ChatSet(gui, "HistoryLengthToFetch", 10);
+            ChatSet(gui, "ChatPanel", (RectTransform)panel);
+            ChatSet(gui, "InputFieldChat", input);
+            ChatSet(gui, "CurrentChannelText", channelText);
+            ChatSet(gui, "ChannelToggleToInstantiate", channelToggle);
+            ChatSet(gui, "playerList", list);
+            Remote.Channel = ChatChannels[0];
+
+            SettingsManager settingsManager = UnityEngine.Object.FindObjectOfType<SettingsManager>();
+            if (settingsManager != null)
+            {
+                settingsManager.chatGui = gui;
+            }
+            ChatModeration();
+        }
+
+        /// <summary>The moderation panel: RPCController's four inputs, each with its send button.</summary>
+        static void ChatModeration()
+        {
+            MenuHandler menu = UnityEngine.Object.FindObjectOfType<MenuHandler>();
+            Transform parent = menu != null ? menu.transform : null;
+            if (menu == null || menu.Mod == null)
+            {
+                GameObject made = Make("ModPanel", parent, typeof(RectTransform));
+                made.SetActive(false);
+                if (menu != null)
+                {
+                    menu.Mod = made;
+                }
+            }
+            GameObject mod = menu != null ? menu.Mod : GameObject.Find("ModPanel");
+            RPCController rpc = mod.AddComponent<RPCController>();
+            rpc.inputAnnouncement = ChatModInput(mod.transform, "Announcement", rpc.RPC_Send_Announcement);
+            rpc.inputDisconnect = ChatModInput(mod.transform, "Disconnect", rpc.RPC_Send_Disconnect);
+            rpc.inputDisconnectAll = ChatModInput(mod.transform, "DisconnectAll", rpc.RPC_Send_DisconnectAll);
+            rpc.inputUpdateAccountData = ChatModInput(mod.transform, "UpdateAccount", rpc.RPC_Send_UpdateAccountData);
+
+            ModeratorButtons buttons = UnityEngine.Object.FindObjectOfType<ModeratorButtons>();
+            if (buttons == null)
+            {
+                buttons = Make<ModeratorButtons>("ModeratorButtons", parent);
+            }
+            if (buttons.modButton == null)
+            {
+                buttons.modButton = ChatButton("ModButton", buttons.transform, menu != null ? menu.ShowMod : null).gameObject;
+            }
+        }
+
+        /// <summary>An input field NAME/Input whose text object RPCController reads, and a NAME/Send button.</summary>
+        static Text ChatModInput(Transform mod, string name, UnityAction send)
+        {
+            Transform box = Make(name, mod, typeof(RectTransform)).transform;
+            InputField field = Make<InputField>("Input", box);
+            field.textComponent = ChatText("Text", field.transform, "");
+            ChatButton("Send", box, send);
+            return field.textComponent;
+        }
+
+        /// <summary>The player list's row: name label, text mute, hide and voice mute toggles, speaking icon.</summary>
+        static PlayerEntry ChatRowPrefab()
+        {
+            GameObject row = EngineHost.NewPrefab("PlayerEntry");
+            PlayerEntry entry = row.AddComponent<PlayerEntry>();
+            ChatSet(entry, "label", Make<TextMeshProUGUI>("Label", row.transform));
+            Toggle mute = ChatToggle("Mute", row.transform, false, entry.OnToggleMute);
+            Toggle hide = ChatToggle("Hide", row.transform, false, entry.OnToggleHide);
+            ChatSet(entry, "toggleMute", mute);
+            ChatSet(entry, "toggleHide", hide);
+            ChatSet(entry, "muteUncheckedImage", Make<Image>("Unchecked", mute.transform));
+            ChatSet(entry, "hideUncheckedImage", Make<Image>("Unchecked", hide.transform));
+            entry.toggleMuteSound = ChatToggle("MuteSound", row.transform, false, entry.OnToggleMuteSound);
+            Image icon = Make<Image>("Background", entry.toggleMuteSound.transform);
+            entry.soundTglBackground = icon.gameObject;
+            ChatSet(entry, "speakingImage", ChatSprite("Speaking"));
+            icon.sprite = ChatSprite("NotSpeaking");
+            ChatSet(entry, "notSpeakingImage", icon.sprite);
+            return entry;
         }
 
         /// <summary>This part's pieces of the player prefab (called by the world base).</summary>
         static void ChatPlayerParts(GameObject player)
         {
+            if (player.GetComponent<RPCHandler>() == null)
+            {
+                player.AddComponent<RPCHandler>();
+            }
+            TalkingHeads heads = player.GetComponent<TalkingHeads>() ?? player.AddComponent<TalkingHeads>();
+            Transform head = ChatFind(player.transform, "Head") ?? Make("Head", player.transform).transform;
+            heads.head = head.gameObject;
+            heads.eyeLeft = (ChatFind(head, "EyeLeft") ?? Make("EyeLeft", head).transform).gameObject;
+            heads.eyeRight = (ChatFind(head, "EyeRight") ?? Make("EyeRight", head).transform).gameObject;
+            TMP_Text label = player.GetComponentInChildren<TMP_Text>(true);
+            heads.playerLabel = label != null ? label.gameObject : Make<TextMeshPro>("Label", player.transform).gameObject;
+        }
+
+        /// <summary>The first object named name under root (depth first), or null.</summary>
+        static Transform ChatFind(Transform root, string name)
+        {
+            foreach (Transform child in root)
+            {
+                Transform found = child.name == name ? child : ChatFind(child, name);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        static Button ChatButton(string name, Transform parent, UnityAction click)
+        {
+            Button button = Make<Button>(name, parent);
+            if (click != null)
+            {
+                button.onClick.AddListener(click);
+            }
+            return button;
+        }
+
+        static Toggle ChatToggle(string name, Transform parent, bool on, UnityAction<bool> changed)
+        {
+            Toggle toggle = Make<Toggle>(name, parent);
+            toggle.isOn = on;
+            if (changed != null)
+            {
+                toggle.onValueChanged.AddListener(changed);
+            }
+            return toggle;
+        }
+
+        static Text ChatText(string name, Transform parent, string text)
+        {
+            Text shown = Make<Text>(name, parent);
+            shown.text = text;
+            return shown;
+        }
+
+        static Sprite ChatSprite(string name)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        /// <summary>A serialized (inspector) field that the component keeps private.</summary>
+        static void ChatSet(object target, string field, object value)
+        {
+            FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f == null)
+            {
+                throw new ArgumentException(target.GetType().Name + " has no field " + field);
+            }
+            f.SetValue(target, value);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -38,7 +38,7 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-        /// <summary>Hue, saturation and value (each 0..1, value not clamped) to an opaque colour.</summary>
+        /// <summary>Hue, saturation and value (each 0..1; value is not clamped) to an opaque colour.</summary>
         public static Color HSVToRGB(float H, float S, float V)
         {
             if (S == 0f)
@@ -69,23 +69,6 @@ namespace UnityEngine
         }
 
         public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-
-        public static bool operator ==(Color a, Color b)
-        {
-            float dr = a.r - b.r;
-            float dg = a.g - b.g;
-            float db = a.b - b.b;
-            float da = a.a - b.a;
-            return dr * dr + dg * dg + db * db + da * da < 1e-10f;
-        }
-
-        public static bool operator !=(Color a, Color b) => !(a == b);
-
-        public bool Equals(Color other) => r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
-        public override bool Equals(object other) => other is Color c && Equals(c);
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
 
         public override string ToString()
         {

@@ -17,14 +17,5 @@ namespace UnityEngine
         }
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        private static byte ToByte(float f) => (byte)System.MathF.Round(Mathf.Clamp01(f) * 255f);
-
-        public override string ToString() => "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
     }
 }

@@ -1,15 +1,13 @@
-// Stand-in for UnityEngine's Mathf (Unity engine): float maths helpers, real maths.
+// Stand-in for UnityEngine's Mathf (Unity engine): float maths functions, real maths.
 using System;
 
 namespace UnityEngine
 {
     public static class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
         public const float Infinity = float.PositiveInfinity;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Sin(float f) => MathF.Sin(f);
         public static float Cos(float f) => MathF.Cos(f);
@@ -17,30 +15,18 @@ namespace UnityEngine
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Log10(float f) => MathF.Log10(f);
         public static float Floor(float f) => MathF.Floor(f);
+        public static float Abs(float f) => MathF.Abs(f);
+
         /// <summary>Nearest int; halves go to the even one.</summary>
         public static int RoundToInt(float f) => (int)MathF.Round(f);
-
-        public static float Abs(float f) => MathF.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
 
         /// <summary>1 for zero or positive, -1 for negative.</summary>
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
         public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
 
         public static float Clamp(float value, float min, float max)
-        {
-            if (value < min)
-            {
-                return min;
-            }
-            return value > max ? max : value;
-        }
-
-        public static int Clamp(int value, int min, int max)
         {
             if (value < min)
             {
@@ -53,36 +39,25 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
+        /// <summary>
+        /// Critically damped spring towards target over this frame (Time.deltaTime) that takes
+        /// about smoothTime to get there; the exponential decay is approximated by a polynomial.
+        /// Never steps past target.
+        /// </summary>
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
-        /// <summary>
-        /// Critically damped spring towards target that takes about smoothTime to get there; the
-        /// exponential decay is approximated by a polynomial. Never steps past target.
-        /// </summary>
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
+            float deltaTime = Time.deltaTime;
             smoothTime = Max(0.0001f, smoothTime);
             float omega = 2f / smoothTime;
             float k = omega * deltaTime;
             float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            float goal = target;
-            float maxOffset = maxSpeed * smoothTime;
-            float offset = Clamp(current - target, -maxOffset, maxOffset);
-            target = current - offset;
+            float offset = current - target;
             float temp = (currentVelocity + omega * offset) * deltaTime;
             currentVelocity = (currentVelocity - omega * temp) * decay;
             float result = target + (offset + temp) * decay;
-            if ((goal - current > 0f) == (result > goal))
+            if ((target - current > 0f) == (result > target))
             {
-                result = goal;
+                result = target;
                 currentVelocity = 0f;
             }
             return result;

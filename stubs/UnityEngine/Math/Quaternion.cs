@@ -22,28 +22,18 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
-        public Quaternion normalized
-        {
-            get
-            {
-                float m = MathF.Sqrt(Dot(this, this));
-                return m < Mathf.Epsilon ? identity : new Quaternion(x / m, y / m, z / m, w / m);
-            }
-        }
-
         /// <summary>Euler angles in degrees, each in [0, 360).</summary>
         public Vector3 eulerAngles
         {
             get
             {
-                Quaternion q = normalized;
-                // Rows of the rotation matrix that the angles are read from (R = Ry * Rx * Rz).
-                float m01 = 2f * (q.x * q.y - q.w * q.z);
+                Quaternion q = Normalize(this);
+                // The rotation matrix R = Ry * Rx * Rz: m12 = -sin(x), m02/m22 give y, m10/m11 give z.
+                float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
                 float m02 = 2f * (q.x * q.z + q.w * q.y);
                 float m10 = 2f * (q.x * q.y + q.w * q.z);
                 float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
                 float m12 = 2f * (q.y * q.z - q.w * q.x);
-                float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
                 float m20 = 2f * (q.x * q.z - q.w * q.y);
                 float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
                 float ex = MathF.Asin(Mathf.Clamp(-m12, -1f, 1f));
@@ -62,10 +52,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap360(ex * Mathf.Rad2Deg), Wrap360(ey * Mathf.Rad2Deg), Wrap360(ez * Mathf.Rad2Deg));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float Wrap360(float degrees)
@@ -79,6 +65,12 @@ namespace UnityEngine
             return r >= 360f || r == 0f ? 0f : r;
         }
 
+        private static Quaternion Normalize(Quaternion q)
+        {
+            float m = MathF.Sqrt(Dot(q, q));
+            return m < 1e-20f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+        }
+
         public static Quaternion Euler(float x, float y, float z)
         {
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
@@ -86,6 +78,7 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
+        /// <summary>Turn by 'angle' degrees about 'axis' (clockwise looking along the axis).</summary>
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;
@@ -98,63 +91,10 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, MathF.Cos(half));
         }
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
-        /// <summary>Rotation whose forward (+Z) is 'forward' and whose up leans towards 'upwards'.</summary>
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            Vector3 f = forward.normalized;
-            if (f.sqrMagnitude == 0f)
-            {
-                return identity;
-            }
-            Vector3 r = Vector3.Cross(upwards, f);
-            if (r.sqrMagnitude < 1e-10f)
-            {
-                // forward is parallel to upwards: lean on world up, or keep +X when looking up or down.
-                r = Vector3.Cross(Vector3.up, f);
-                if (r.sqrMagnitude < 1e-10f)
-                {
-                    r = Vector3.Cross(f.y > 0f ? Vector3.back : Vector3.forward, f);
-                }
-            }
-            r = r.normalized;
-            Vector3 u = Vector3.Cross(f, r);
-            return FromBasis(r, u, f);
-        }
-
-        /// <summary>Quaternion of the rotation matrix with columns r, u, f.</summary>
-        internal static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
-        {
-            float trace = r.x + u.y + f.z;
-            Quaternion q;
-            if (trace > 0f)
-            {
-                float s = MathF.Sqrt(trace + 1f) * 2f;
-                q = new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
-            }
-            else if (r.x > u.y && r.x > f.z)
-            {
-                float s = MathF.Sqrt(1f + r.x - u.y - f.z) * 2f;
-                q = new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-            }
-            else if (u.y > f.z)
-            {
-                float s = MathF.Sqrt(1f + u.y - r.x - f.z) * 2f;
-                q = new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
-            }
-            else
-            {
-                float s = MathF.Sqrt(1f + f.z - r.x - u.y) * 2f;
-                q = new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
-            }
-            return q.normalized;
-        }
-
         public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);
-            if (n < Mathf.Epsilon)
+            if (n < 1e-20f)
             {
                 return identity;
             }
@@ -163,65 +103,43 @@ namespace UnityEngine
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        /// <summary>Angle in degrees between two rotations.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = MathF.Min(MathF.Abs(Dot(a.normalized, b.normalized)), 1f);
-            return d > 1f - 1e-6f ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
-
         /// <summary>Normalized straight-line blend along the shorter way, t clamped to [0, 1].</summary>
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
             float sign = Dot(a, b) < 0f ? -1f : 1f;
-            return new Quaternion(
+            return Normalize(new Quaternion(
                 a.x + (sign * b.x - a.x) * t,
                 a.y + (sign * b.y - a.y) * t,
                 a.z + (sign * b.z - a.z) * t,
-                a.w + (sign * b.w - a.w) * t).normalized;
+                a.w + (sign * b.w - a.w) * t));
         }
 
         /// <summary>Constant-speed blend along the shorter arc, t clamped to [0, 1].</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
-            a = a.normalized;
-            b = b.normalized;
+            t = Mathf.Clamp01(t);
+            a = Normalize(a);
+            b = Normalize(b);
             float cos = Dot(a, b);
             if (cos < 0f)
             {
                 cos = -cos;
                 b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
             }
-            float wa;
-            float wb;
-            if (cos > 0.9995f)
-            {
-                wa = 1f - t;
-                wb = t;
-            }
-            else
+            float wa = 1f - t;
+            float wb = t;
+            if (cos < 0.9995f)
             {
                 float theta = MathF.Acos(cos);
                 float sin = MathF.Sin(theta);
                 wa = MathF.Sin((1f - t) * theta) / sin;
                 wb = MathF.Sin(t * theta) / sin;
             }
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
+            return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
         }
 
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f)
-            {
-                return to;
-            }
-            return SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
-        }
-
+        /// <summary>Rotation b, then rotation a.</summary>
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -233,12 +151,13 @@ namespace UnityEngine
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            // v + 2w(q x v) + 2 q x (q x v), with q the vector part.
+            // v + w t + u x t, with u the vector part and t = 2 u x v.
             Vector3 u = new Vector3(q.x, q.y, q.z);
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
 
+        /// <summary>Equal when nearly the same (as Unity: q and -q are not equal).</summary>
         public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 

@@ -44,11 +44,8 @@ namespace UnityEngine
             return s3;
         }
 
-        /// <summary>A float in [0, 1], both ends included.</summary>
-        public static float value => (NextUInt() & 0x7FFFFFu) / (float)0x7FFFFFu;
-
         /// <summary>A float between min and max, both included.</summary>
-        public static float Range(float min, float max) => min + (max - min) * value;
+        public static float Range(float min, float max) => min + (max - min) * ((NextUInt() & 0x7FFFFFu) / (float)0x7FFFFFu);
 
         /// <summary>An int from min up to but not including max (min when they are equal).</summary>
         public static int Range(int min, int max)

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Rect (Unity engine): a plain 2D rectangle (position and size).
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Rect
@@ -32,11 +30,6 @@ namespace UnityEngine
         {
             get { return new Vector2(width, height); }
             set { width = value.x; height = value.y; }
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
         }
     }
 }

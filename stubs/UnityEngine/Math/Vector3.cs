@@ -28,7 +28,6 @@ namespace UnityEngine
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
@@ -36,28 +35,19 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => MathF.Sqrt(sqrMagnitude);
 
-        public Vector3 normalized => Normalize(this);
-
-        public void Normalize()
+        /// <summary>Length 1 in the same direction; zero for a (nearly) zero vector.</summary>
+        public Vector3 normalized
         {
-            this = Normalize(this);
-        }
-
-        public static Vector3 Normalize(Vector3 v)
-        {
-            float m = v.magnitude;
-            return m > 1e-5f ? v / m : zero;
-        }
-
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
+            get
+            {
+                float m = magnitude;
+                return m > 1e-5f ? this / m : zero;
+            }
         }
 
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
 
+        /// <summary>Cross product; Cross(right, up) is forward.</summary>
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -73,17 +63,6 @@ namespace UnityEngine
             return a + (b - a) * t;
         }
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 delta = target - current;
-            float d = delta.magnitude;
-            if (d <= maxDistanceDelta || d == 0f)
-            {
-                return target;
-            }
-            return current + delta / d * maxDistanceDelta;
-        }
-
         public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
         {
             float sq = v.sqrMagnitude;
@@ -92,16 +71,6 @@ namespace UnityEngine
                 return v / MathF.Sqrt(sq) * maxLength;
             }
             return v;
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal)
-        {
-            float sq = planeNormal.sqrMagnitude;
-            if (sq < Mathf.Epsilon)
-            {
-                return v;
-            }
-            return v - planeNormal * (Dot(v, planeNormal) / sq);
         }
 
         /// <summary>Unsigned angle in degrees between two directions (0..180).</summary>
@@ -116,41 +85,21 @@ namespace UnityEngine
             return MathF.Acos(cos) * Mathf.Rad2Deg;
         }
 
-        /// <summary>Angle in degrees, negative when the turn from 'from' to 'to' is against 'axis'.</summary>
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            float angle = Angle(from, to);
-            float side = Dot(axis, Cross(from, to));
-            return side < 0f ? -angle : angle;
-        }
-
+        /// <summary>Mathf.SmoothDamp for a vector, over this frame (Time.deltaTime). Never steps past target.</summary>
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
-        /// <summary>Critically damped spring towards target, as Mathf.SmoothDamp per vector.</summary>
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
+            float deltaTime = Time.deltaTime;
             smoothTime = MathF.Max(0.0001f, smoothTime);
             float omega = 2f / smoothTime;
             float k = omega * deltaTime;
             float decay = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            Vector3 goal = target;
-            Vector3 offset = ClampMagnitude(current - target, maxSpeed * smoothTime);
-            target = current - offset;
+            Vector3 offset = current - target;
             Vector3 temp = (currentVelocity + omega * offset) * deltaTime;
             currentVelocity = (currentVelocity - omega * temp) * decay;
             Vector3 result = target + (offset + temp) * decay;
-            // Never step past the goal.
-            if (Dot(goal - current, result - goal) > 0f)
+            if (Dot(target - current, result - target) > 0f)
             {
-                result = goal;
+                result = target;
                 currentVelocity = zero;
             }
             return result;
@@ -162,6 +111,8 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
+
+        /// <summary>Equal when nearly so (difference under 1e-5).</summary>
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 

@@ -85,18 +85,13 @@ namespace Assets.WasapiAudio.Scripts.Core
                     loudest = Math.Max(loudest, fftBuffer[bin]);
                 }
 
-                points[i] = new SpectrumPointData
-                {
-                    SpectrumPointIndex = i,
-                    Value = Math.Min(maxValue, Math.Sqrt(loudest) * maxValue)
-                };
+                points[i] = new SpectrumPointData { Value = Math.Min(maxValue, Math.Sqrt(loudest) * maxValue) };
             }
             return points;
         }
 
         protected struct SpectrumPointData
         {
-            public int SpectrumPointIndex;
             public double Value;
         }
     }
