@@ -65,13 +65,22 @@ namespace Example
                     EngineHost.Run(Number(words[1]));
                     break;
                 case "press":
-                    HostInput.PressKey(Key(words[1]));
+                    foreach (KeyCode key in Keys(words[1]))
+                    {
+                        HostInput.PressKey(key);
+                    }
                     EngineHost.Frame();
                     break;
                 case "hold":
-                    HostInput.SetKey(Key(words[1]), true);
+                    foreach (KeyCode key in Keys(words[1]))
+                    {
+                        HostInput.SetKey(key, true);
+                    }
                     EngineHost.Run(Number(words[2]));
-                    HostInput.SetKey(Key(words[1]), false);
+                    foreach (KeyCode key in Keys(words[1]))
+                    {
+                        HostInput.SetKey(key, false);
+                    }
                     EngineHost.Frame();
                     break;
                 case "button":
@@ -79,9 +88,28 @@ namespace Example
                     EngineHost.Frame();
                     break;
                 case "axis":
-                    HostInput.SetAxis(words[1], Number(words[2]));
-                    EngineHost.Run(Number(words[3]));
-                    HostInput.SetAxis(words[1], 0f);
+                    // The name may hold spaces ("Mouse ScrollWheel"): the last two words are numbers.
+                    string axis = string.Join(" ", words, 1, words.Length - 3);
+                    HostInput.SetAxis(axis, Number(words[words.Length - 2]));
+                    EngineHost.Run(Number(words[words.Length - 1]));
+                    HostInput.SetAxis(axis, 0f);
+                    EngineHost.Frame();
+                    break;
+                case "drag":
+                    // A left-button drag, seen by Input polling and by the object's drag events.
+                    var from = new Vector2(Number(words[2]), Number(words[3]));
+                    var to = new Vector2(Number(words[4]), Number(words[5]));
+                    HostInput.SetMousePosition(new Vector3(from.x, from.y, 0f));
+                    HostInput.SetMouseButton(0, true);
+                    EngineHost.Frame();
+                    UIHost.Drag(Find(words[1]), from, to);
+                    HostInput.SetMousePosition(new Vector3(to.x, to.y, 0f));
+                    EngineHost.Frame();
+                    HostInput.SetMouseButton(0, false);
+                    EngineHost.Frame();
+                    break;
+                case "scroll":
+                    UIHost.Scroll(Find(words[1]), Number(words[2]));
                     EngineHost.Frame();
                     break;
                 case "mouse":
@@ -118,9 +146,10 @@ namespace Example
             return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
-        static KeyCode Key(string name)
+        /// <summary>Keys held together are joined by '+', e.g. LeftAlt+F4.</summary>
+        static KeyCode[] Keys(string names)
         {
-            return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+            return Array.ConvertAll(names.Split('+'), name => (KeyCode)Enum.Parse(typeof(KeyCode), name, true));
         }
 
         public static string Rest(string[] words, int from)

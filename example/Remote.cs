@@ -1,10 +1,15 @@
 // The other clients' part of the input lines: remote players who join, talk, speak and leave,
 // played through the Photon and voice stand-ins.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 using Photon.Pun;
 using Photon.Realtime;
 using StandIn;
+using TorriRio;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Example
 {
@@ -25,6 +30,12 @@ namespace Example
 
         public static void Perform(string[] words)
         {
+            if (words[1] == "drop")
+            {
+                // The server drops the connection.
+                PhotonHost.SetDisconnected(DisconnectCause.ServerTimeout);
+                return;
+            }
             string nick = words[2];
             switch (words[1])
             {
@@ -46,10 +57,64 @@ namespace Example
                     players.Remove(nick);
                     avatars.Remove(nick);
                     break;
+                case "move":
+                    Move(avatars[nick], new Vector3(Number(words[3]), Number(words[4]), Number(words[5])), words.Length > 6 && words[6] == "male");
+                    break;
+                case "show":
+                    Transform part = words.Length > 3 ? avatars[nick].transform.Find(words[3]) : avatars[nick].transform;
+                    HostOutput.Screen(UIHost.Describe(part != null ? part.gameObject : null));
+                    break;
                 default:
                     HostOutput.Log("unknown remote line: " + string.Join(" ", words));
                     break;
             }
+        }
+
+        /// <summary>
+        /// What the avatar's owner sends from that place: every view of the avatar gets the values its
+        /// observed components read, in their order (pose; not driving, car 0, this scene; no snor and
+        /// the gender; every bodily function off).
+        /// </summary>
+        static void Move(GameObject avatar, Vector3 position, bool male)
+        {
+            foreach (PhotonView view in avatar.GetComponentsInChildren<PhotonView>(true))
+            {
+                var values = new List<object>();
+                List<Component> observed = view.ObservedComponents;
+                if (observed == null || observed.Count == 0)
+                {
+                    observed = new List<Component>(view.GetComponents<MonoBehaviour>());
+                }
+                foreach (Component c in observed)
+                {
+                    if (c is CustomTransformView)
+                    {
+                        values.AddRange(new object[] { position, Quaternion.identity });
+                    }
+                    else if (c is KutPhoton)
+                    {
+                        values.AddRange(new object[] { false, 0, SceneManager.GetActiveScene().name });
+                    }
+                    else if (c is TTStayinAlive)
+                    {
+                        values.AddRange(new object[] { 0, male ? 1 : 0 });
+                    }
+                    else if (c is BodilyFunction)
+                    {
+                        var functions = (Array)typeof(BodilyFunction).GetField("functions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c);
+                        for (int i = 0; i < functions.Length; i++)
+                        {
+                            values.Add(false);
+                        }
+                    }
+                }
+                PhotonHost.RemoteStream(view, values.ToArray());
+            }
+        }
+
+        static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
         /// <summary>Forgets the remote players (a new start).</summary>

@@ -26,9 +26,9 @@ public class LoginUIScript : MonoBehaviour
 
     public void SetLoading()
     {
-        // Leaving the world choice keeps the avatar window's edits, so Launcher.Connect submits
-        // them.
-        if (chooseWorld.activeSelf)
+        // Leaving the world choice after login keeps the avatar window's edits, so
+        // Launcher.Connect submits them.
+        if (chooseWorld.activeSelf && PlayerData.currentUser.sharedData != null)
         {
             PlayerData.currentUser.sharedData = avatarWindow.Get();
         }

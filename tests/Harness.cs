@@ -27,6 +27,7 @@ namespace Tests
             WebStandIn.SignInUser = null;
             WebStandIn.PendingChecks = 0;
             WebStandIn.Failing.Clear();
+            WebStandIn.MinimalVersion = null;
             Program.Start();
         }
 

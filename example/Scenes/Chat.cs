@@ -21,11 +21,12 @@ namespace Example
 
         static void BuildChat()
         {
+            GameObject canvas = GameObject.Find("Canvas");
             if (UnityEngine.Object.FindObjectOfType<EventSystem>() == null)
             {
                 Make("EventSystem", null, typeof(EventSystem));
             }
-            GameObject chat = Make("Chat", null, typeof(RectTransform));
+            GameObject chat = Make("Chat", canvas != null ? canvas.transform : null, typeof(RectTransform));
             chat.tag = "ChatScripts";
             ChatGui gui = chat.AddComponent<ChatGui>();
             ChatSettings settings = chat.AddComponent<ChatSettings>();
@@ -58,7 +59,14 @@ namespace Example
             gui.ScrollPanel = scroll;
             gui.PlayerCount = count;
             GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
-            gui.gameManager = manager != null ? manager.gameObject : null;
+            if (manager != null)
+            {
+                gui.gameManager = manager.gameObject;
+                if (manager.loadSettings != null)
+                {
+                    manager.loadSettings.chatGui = gui;
+                }
+            }
             ChatSet(gui, "ChannelsToJoinOnConnect", ChatChannels.Clone());
             ChatSet(gui, "HistoryLengthToFetch", 10);
             ChatSet(gui, "ChatPanel", (RectTransform)panel);
@@ -68,44 +76,19 @@ namespace Example
             ChatSet(gui, "playerList", list);
             Remote.Channel = ChatChannels[0];
 
-            SettingsManager settingsManager = UnityEngine.Object.FindObjectOfType<SettingsManager>();
-            if (settingsManager != null)
-            {
-                settingsManager.chatGui = gui;
-            }
             ChatModeration();
         }
 
         /// <summary>The moderation panel: RPCController's four inputs, each with its send button.</summary>
         static void ChatModeration()
         {
-            MenuHandler menu = UnityEngine.Object.FindObjectOfType<MenuHandler>();
-            Transform parent = menu != null ? menu.transform : null;
-            if (menu == null || menu.Mod == null)
-            {
-                GameObject made = Make("ModPanel", parent, typeof(RectTransform));
-                made.SetActive(false);
-                if (menu != null)
-                {
-                    menu.Mod = made;
-                }
-            }
-            GameObject mod = menu != null ? menu.Mod : GameObject.Find("ModPanel");
+            // The world's Escape menu holds the (inactive) Mod panel and the mod button.
+            GameObject mod = UnityEngine.Object.FindObjectOfType<MenuHandler>().Mod;
             RPCController rpc = mod.AddComponent<RPCController>();
             rpc.inputAnnouncement = ChatModInput(mod.transform, "Announcement", rpc.RPC_Send_Announcement);
             rpc.inputDisconnect = ChatModInput(mod.transform, "Disconnect", rpc.RPC_Send_Disconnect);
             rpc.inputDisconnectAll = ChatModInput(mod.transform, "DisconnectAll", rpc.RPC_Send_DisconnectAll);
             rpc.inputUpdateAccountData = ChatModInput(mod.transform, "UpdateAccount", rpc.RPC_Send_UpdateAccountData);
-
-            ModeratorButtons buttons = UnityEngine.Object.FindObjectOfType<ModeratorButtons>();
-            if (buttons == null)
-            {
-                buttons = Make<ModeratorButtons>("ModeratorButtons", parent);
-            }
-            if (buttons.modButton == null)
-            {
-                buttons.modButton = ChatButton("ModButton", buttons.transform, menu != null ? menu.ShowMod : null).gameObject;
-            }
         }
 
         /// <summary>An input field NAME/Input whose text object RPCController reads, and a NAME/Send button.</summary>
@@ -147,7 +130,8 @@ namespace Example
                 player.AddComponent<RPCHandler>();
             }
             TalkingHeads heads = player.GetComponent<TalkingHeads>() ?? player.AddComponent<TalkingHeads>();
-            Transform head = ChatFind(player.transform, "Head") ?? Make("Head", player.transform).transform;
+            Transform model = ChatFind(player.transform, "Human") ?? ChatFind(player.transform, "Model") ?? player.transform;
+            Transform head = ChatFind(model, "Head") ?? Make("Head", model).transform;
             heads.head = head.gameObject;
             heads.eyeLeft = (ChatFind(head, "EyeLeft") ?? Make("EyeLeft", head).transform).gameObject;
             heads.eyeRight = (ChatFind(head, "EyeRight") ?? Make("EyeRight", head).transform).gameObject;

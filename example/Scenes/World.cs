@@ -28,9 +28,10 @@ namespace Example
             WorldPoint("PlayerStartPos", new Vector3(0f, 0f, 0f), "PlayerStartPos");
             GameObject compo = WorldPoint("CompoResetPos", new Vector3(20f, 0f, 20f), null);
             WorldPoint("SessionMarker", new Vector3(0f, 0f, 0f), "SessionMarker");
-            WorldBox("KillVolume", new Vector3(0f, 1f, -15f), new Vector3(4f, 4f, 4f), "KillVolume");
-            var portal = WorldBox("Portal", new Vector3(-15f, 1f, 0f), new Vector3(2f, 2f, 2f), null).gameObject.AddComponent<Portal>();
-            portal.destination = WorldPoint("PortalExit", new Vector3(15f, 1f, -20f), null).transform;
+            // North of the compo position a kill volume, to its south the TT era's portal, to its east the edge.
+            WorldBox("KillVolume", new Vector3(20f, 0f, 26f), new Vector3(4f, 4f, 2f), "KillVolume");
+            var portal = WorldBox("Portal", new Vector3(20f, 1f, 12f), new Vector3(4f, 2f, 2f), null).gameObject.AddComponent<Portal>();
+            portal.destination = WorldPoint("PortalExit", new Vector3(-20f, 1f, -10f), null).transform;
 
             var camera = Make<Camera>("MainCamera", null);
             camera.tag = "MainCamera";
@@ -179,6 +180,7 @@ namespace Example
             mouse.Zoom = zoom;
             mouse.Pan = pan;
             mouse.Overlay = overlay;
+            mouse.zoomStepSize = 0.5f;
             WorldButton("ZoomInButton", handler.Map.transform, mouse.ZoomIn);
             WorldButton("ZoomOutButton", handler.Map.transform, mouse.ZoomOut);
             WorldButton("CenterButton", handler.Map.transform, mouse.CenterCamera);
@@ -299,7 +301,7 @@ namespace Example
             WorldSet(drinks, "animator", human);
             WorldSet(drinks, "cameraTransform", pitch.transform);
             WorldSet(drinks, "audioSource", audio);
-            player.AddComponent<Respawn>();
+            player.AddComponent<Respawn>().messages = new string[0];
             var setup = player.AddComponent<PlayerRemoteSetup>();
             WorldSet(setup, "theAudioListener", listener);
             WorldSet(setup, "aids2", new List<GameObject> { human.gameObject });
@@ -426,7 +428,7 @@ namespace Example
             WorldSet(drinks, "audioSource", tt.AddComponent<AudioSource>());
             WorldSet(drinks, "vomit", Make<ParticleSystem>("Vomit", tt.transform));
             WorldSet(drinks, "propLocator", Make("PropLocator", model.transform).transform);
-            tt.AddComponent<Respawn>();
+            tt.AddComponent<Respawn>().messages = new string[0];
             // Respawn asks PlayerGTA for the mode: the TT avatar keeps one that never drives.
             var gta = tt.AddComponent<PlayerGTA>();
             WorldSet(gta, "animator", model);

@@ -87,7 +87,7 @@ public class DayNightCycle : MonoBehaviour {
 		// Finds the first entry later than now and blends from the entry before it, or from Night
 		// when none is earlier.
 		for (int i = 0; i <= sunPath.Length; i++) {
-			bool isLastPosition = i+1 == sunPath.Length;
+			bool isLastPosition = i == sunPath.Length;
 			if (!isLastPosition && sunPath [i].fractionalHours <= timeOfDay) continue;
 
 			if (i > 0) start = sunPath [i - 1];

@@ -1,4 +1,4 @@
-// Stand-in for Edy's Vehicle Physics VehicleCameraController (EVP): plain holder of the camera's target and mode.
+// Stand-in for Edy's Vehicle Physics VehicleCameraController (EVP): holder of the camera's target and mode; while enabled the camera follows the target from behind.
 using System;
 using UnityEngine;
 
@@ -20,5 +20,15 @@ namespace EVP
         public Transform target;
         public Mode mode = Mode.SmoothFollow;
         public CameraAttachTo attachTo = new CameraAttachTo();
+
+        // Behind and above the target, looking the way it faces.
+        void LateUpdate()
+        {
+            if (target != null)
+            {
+                transform.position = target.position - target.forward * 5f + Vector3.up * 2f;
+                transform.rotation = target.rotation;
+            }
+        }
     }
 }

@@ -32,6 +32,39 @@ namespace StandIn
             }
         }
 
+        // A drag on go from one screen point to another (pointer down, begin drag, drag, end drag,
+        // pointer up), as the event system sends it.
+        public static void Drag(GameObject go, Vector2 from, Vector2 to)
+        {
+            if (!Usable(go))
+            {
+                return;
+            }
+            PointerEventData data = Pointer(go, 0);
+            data.position = from;
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
+            data.position = to;
+            Send<IDragHandler>(go, h => h.OnDrag(data));
+            Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+        }
+
+        // The mouse wheel turned by delta over go (at the mouse position).
+        public static void Scroll(GameObject go, float delta)
+        {
+            if (!Usable(go))
+            {
+                return;
+            }
+            PointerEventData data = Pointer(go, 0);
+            data.scrollDelta = new Vector2(0f, delta);
+            if (!Send<IScrollHandler>(go, h => h.OnScroll(data)))
+            {
+                HostOutput.Log("UIHost: " + Path(go) + " takes no scroll");
+            }
+        }
+
         // The pointer leaves go.
         public static void Exit(GameObject go)
         {
@@ -138,6 +171,14 @@ namespace StandIn
                 if (dropdown != null)
                 {
                     sb.Append(" options=[").Append(string.Join(", ", dropdown.options.ConvertAll(o => o.text))).Append("];");
+                }
+                Animator animator = c as Animator;
+                if (animator != null)
+                {
+                    foreach (KeyValuePair<string, float> f in animator.Floats)
+                    {
+                        sb.Append(' ').Append(f.Key).Append('=').Append(f.Value.ToString("0.##", CultureInfo.InvariantCulture)).Append(';');
+                    }
                 }
             }
             return sb.ToString();

@@ -24,6 +24,8 @@ namespace StandIn
         public static int PendingChecks = ParseInt(Environment.GetEnvironmentVariable("WEB_PENDING_CHECKS"));
         /// <summary>Endpoints (file names such as getSettings.php) that answer 503 (env WEB_FAIL, comma separated).</summary>
         public static HashSet<string> Failing = new HashSet<string>((Environment.GetEnvironmentVariable("WEB_FAIL") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries));
+        /// <summary>The minimal client version that getSettings names instead of the seeded one (env WEB_MIN_VERSION).</summary>
+        public static string MinimalVersion = Environment.GetEnvironmentVariable("WEB_MIN_VERSION");
 
         static HttpListener listener;
         static JsonObject data;
@@ -49,6 +51,10 @@ namespace StandIn
             {
                 data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Web", "WebData.json"))).AsObject();
                 tokens.Clear();
+                if (MinimalVersion != null)
+                {
+                    data["settings"]["version"] = MinimalVersion;
+                }
                 if (listener == null)
                 {
                     var probe = new TcpListener(IPAddress.Loopback, 0);

@@ -23,7 +23,7 @@ namespace TorriRio.UI
             base.Sync();
             if (this.instance != null)
             {
-                this.instance.GetComponentInChildren<Text>().text = this.caption;
+                this.instance.GetComponentInChildren<Text>(true).text = this.caption;
             }
         }
     }

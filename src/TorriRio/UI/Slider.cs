@@ -83,7 +83,7 @@ namespace TorriRio.UI
             {
                 slider.fillRect.GetComponent<Image>().color = this.fillColor;
             }
-            var label = this.instance.GetComponentInChildren<Text>();
+            var label = this.instance.GetComponentInChildren<Text>(true);
             if (label != null)
             {
                 label.text = this.caption;

@@ -51,10 +51,13 @@ namespace UnityEngine
         // The browser: requests the (mapped) URL; the page is fetched before the next frame.
         public static void OpenURL(string url)
         {
+            // The page has loaded when the call returns, as a browser tab would before the
+            // player comes back to the game.
             lock (pages)
             {
                 pages.Add(browser.GetAsync(HostSettings.MapUrl(url)));
             }
+            WaitForBrowser();
         }
 
         internal static void WaitForBrowser()

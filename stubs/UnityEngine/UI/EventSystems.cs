@@ -86,6 +86,26 @@ namespace UnityEngine.EventSystems
         void OnPointerExit(PointerEventData eventData);
     }
 
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler : IEventSystemHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+
+    public interface IScrollHandler : IEventSystemHandler
+    {
+        void OnScroll(PointerEventData eventData);
+    }
+
     public enum EventTriggerType
     {
         PointerEnter = 0,
@@ -110,7 +130,7 @@ namespace UnityEngine.EventSystems
     // Runs its entries of the event's type; the other event types are run by whoever sends them
     // (invoke an entry's callback).
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
-        IPointerExitHandler
+        IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         [Serializable]
         public class TriggerEvent : UnityEvent<BaseEventData>
@@ -161,6 +181,26 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerExit(PointerEventData eventData)
         {
             Execute(EventTriggerType.PointerExit, eventData);
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.BeginDrag, eventData);
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.Drag, eventData);
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.EndDrag, eventData);
+        }
+
+        public virtual void OnScroll(PointerEventData eventData)
+        {
+            Execute(EventTriggerType.Scroll, eventData);
         }
     }
 }

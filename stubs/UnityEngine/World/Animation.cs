@@ -39,6 +39,9 @@ namespace UnityEngine
         /// <summary>Names the current state; no controller runs, so nothing else changes it.</summary>
         public void Play(string stateName) { state = stateName; }
 
+        /// <summary>The float parameters, for the host's text view of an object (StandIn.UIHost.Describe).</summary>
+        internal IEnumerable<KeyValuePair<string, float>> Floats { get { return floats; } }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo(state);
