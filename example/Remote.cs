@@ -1,5 +1,5 @@
-// The other clients' part of the input lines: remote players who join, talk, speak and leave,
-// played through the Photon and voice stand-ins.
+// The other clients' part of the input lines: remote players who join, talk, speak, move and
+// leave, played through the Photon and voice stand-ins.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -9,7 +9,6 @@ using TMPro;
 using TorriRio;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -21,12 +20,7 @@ namespace Example
 
         static void BuildChat()
         {
-            GameObject canvas = GameObject.Find("Canvas");
-            if (UnityEngine.Object.FindObjectOfType<EventSystem>() == null)
-            {
-                Make("EventSystem", null, typeof(EventSystem));
-            }
-            GameObject chat = Make("Chat", canvas != null ? canvas.transform : null, typeof(RectTransform));
+            GameObject chat = Make("Chat", GameObject.Find("Canvas").transform, typeof(RectTransform));
             chat.tag = "ChatScripts";
             ChatGui gui = chat.AddComponent<ChatGui>();
             ChatSettings settings = chat.AddComponent<ChatSettings>();
@@ -58,15 +52,10 @@ namespace Example
             gui.AlwaysShow = alwaysShow;
             gui.ScrollPanel = scroll;
             gui.PlayerCount = count;
+            // The world base's settings panel hands the push-to-talk setting to this chat.
             GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
-            if (manager != null)
-            {
-                gui.gameManager = manager.gameObject;
-                if (manager.loadSettings != null)
-                {
-                    manager.loadSettings.chatGui = gui;
-                }
-            }
+            gui.gameManager = manager.gameObject;
+            manager.loadSettings.chatGui = gui;
             ChatSet(gui, "ChannelsToJoinOnConnect", ChatChannels.Clone());
             ChatSet(gui, "HistoryLengthToFetch", 10);
             ChatSet(gui, "ChatPanel", (RectTransform)panel);
@@ -156,10 +145,7 @@ namespace Example
         static Button ChatButton(string name, Transform parent, UnityAction click)
         {
             Button button = Make<Button>(name, parent);
-            if (click != null)
-            {
-                button.onClick.AddListener(click);
-            }
+            button.onClick.AddListener(click);
             return button;
         }
 

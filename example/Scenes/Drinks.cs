@@ -30,7 +30,7 @@ namespace Example
             bar.beerOpen = DrinksAudio(bar.gameObject, "BeerOpen", 0.5f);
             var oldBar = DrinksVolume("OldBar", new Vector3(-6f, 1f, 0f), new Vector3(4f, 2f, 4f)).AddComponent<global::BarInstance>();
             WorldSet(oldBar, "beerBottlePrefabs", new[] { wine });
-            var dub = DrinksVolume("Dubmarine", new Vector3(6f, 1f, 6f), new Vector3(4f, 2f, 4f)).AddComponent<Dubmarine>();
+            var dub = DrinksVolume("Dubmarine", new Vector3(12f, 1f, 0f), new Vector3(4f, 2f, 4f)).AddComponent<Dubmarine>();
             WorldSet(dub, "beerBottlePrefabs", new[] { schnapps });
             dub.schnappsTime = 5f;
 
@@ -49,7 +49,7 @@ namespace Example
             BuildDrinksOkkies();
 
             // Where driving is not allowed (behind the start, and where the road ends), and the UFO.
-            DrinksVolume("NoDriving", new Vector3(0f, 2f, -7f), new Vector3(8f, 6f, 4f)).tag = "NoDriving";
+            DrinksVolume("NoDriving", new Vector3(0f, 2f, -10f), new Vector3(8f, 6f, 4f)).tag = "NoDriving";
             DrinksVolume("NoDrivingRoadEnd", new Vector3(0f, 3f, 95f), new Vector3(12f, 8f, 10f)).tag = "NoDriving";
             var ufo = Make<MeshRenderer>("UFO", null);
             ufo.tag = "UFO";
@@ -90,11 +90,13 @@ namespace Example
             var vomit = Make<ParticleSystem>("Vomit", human);
             var pee = Make<ParticleSystem>("Pee", human);
             var drinks = player.GetComponent<PlayerDrinks>();
-            WorldSet(drinks, "propLocator", Make("PropLocator", human).transform);
+            var hand = Make("PropLocator", human);
+            hand.transform.localPosition = new Vector3(0.3f, 1.2f, 0.3f);
+            WorldSet(drinks, "propLocator", hand.transform);
             WorldSet(drinks, "slurpSounds", new[] { Clip("Slurp", 1f) });
             WorldSet(drinks, "vomit", vomit);
-            WorldSet(drinks, "saturationTime", 5f);
             WorldSet(drinks, "soberRate", 20f);
+            WorldSet(drinks, "vomitEfficiency", 0.1f);
 
             // Pee follows its button (P); vomiting (V) lasts at most 2 s, then needs 3 s released.
             Type kind = typeof(BodilyFunction).GetNestedType("Function", BindingFlags.NonPublic);
@@ -184,7 +186,7 @@ namespace Example
             return car;
         }
 
-        // 50 okkies: the first at eye height straight ahead of the start, the rest high above the ground.
+        // 50 okkies: two at eye height ahead of the start (straight and 3 m right), the rest high up.
         static void BuildDrinksOkkies()
         {
             var root = Make("SecretOkkies", null, typeof(AudioSource));
@@ -194,7 +196,7 @@ namespace Example
             {
                 var okkie = Make("Okkie" + (i + 1).ToString("D2"), root.transform);
                 okkie.tag = "Okkie";
-                okkie.transform.position = i == 0 ? new Vector3(0f, 1.9f, 8f) : new Vector3(-27f + (i % 10) * 6f, 12f, -24f + (i / 10) * 12f);
+                okkie.transform.position = i < 2 ? new Vector3(3f * i, 1.9f, 8f) : new Vector3(-27f + (i % 10) * 6f, 12f, -24f + (i / 10) * 12f);
                 var golden = Make<Okkie>("Golden", okkie.transform);
                 golden.interactable = Make("PressE", golden.transform);
                 golden.interactable.SetActive(false);
@@ -247,7 +249,7 @@ namespace Example
     public class DrinksPostProcessingView : MonoBehaviour
     {
         readonly DrunkenEffectsRenderer drunken = new DrunkenEffectsRenderer();
-        float shown = -1f;
+        float shown;
 
         void LateUpdate()
         {

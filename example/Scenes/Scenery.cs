@@ -1,8 +1,9 @@
 // The world scene's scenery: day and night, the video streams, the audio visualization, the music
-// and sound spots, the party speaker and the moving props. Map (ground 60 x 60, spawn at 0,0,0):
-// music spots along +z (jukebox z 4, confetti z 8, sound zone z 12, Boozedrome z 25), the party
-// speaker at (5, 0, 5), the indoor hall around (8, 2, -8), the "don't jump" railing at z -6 with
-// the moon warp left of it, the stream's audio source at (-20, 2, 0).
+// and sound spots, the party speaker and the moving props. Map (ground 60 x 60, spawn at 0,0,0,
+// facing +z): music spots along x = 12 (jukebox z 4, confetti z 9, crowd zone z 14, Boozedrome
+// z 25), the party speaker at (10, 0, -5), the indoor hall around (14, 2, -16), the "don't jump"
+// railing at (-12, 1, 10) with the moon warp at (-10, 1, 13), the stream's speakers at (-12, 2, -24)
+// and by the screens (0, 4, 29).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,7 +69,7 @@ namespace Example
             var hall = Make<BoxCollider>("IndoorVolume", null);
             hall.tag = "AmbientModifier";
             hall.isTrigger = true;
-            hall.center = new Vector3(8f, 2f, -8f);
+            hall.center = new Vector3(14f, 2f, -16f);
             hall.size = new Vector3(8f, 6f, 8f);
 
             var lamps = Make<NightLight>("StreetLights", null);
@@ -113,9 +114,12 @@ namespace Example
             {
                 SceneryAt(Make(name, null, typeof(MeshRenderer)), new Vector3(0f, 4f, 29f)).tag = "StreamVideoTarget";
             }
-            var source = SceneryAt(Make("StageSpeaker", null), new Vector3(-20f, 2f, 0f)).AddComponent<Fake3dSource>();
-            source.gameObject.tag = "StreamAudioTarget";
-            source.rolloff = 0.05f;
+            foreach (var (name, position) in new[] { ("StageSpeaker", new Vector3(-12f, 2f, -24f)), ("ScreenSpeaker", new Vector3(0f, 4f, 29f)) })
+            {
+                var source = SceneryAt(Make(name, null), position).AddComponent<Fake3dSource>();
+                source.gameObject.tag = "StreamAudioTarget";
+                source.rolloff = 0.04f;
+            }
         }
 
         static TMP_Dropdown SceneryDropdown(string name, Transform parent, UnityAction<int> changed)
@@ -200,7 +204,7 @@ namespace Example
         static void SceneryMusicSpots()
         {
             // The sign is made before the Boozedrome so that it starts first and the track name replaces its default.
-            var drome = SceneryAt(Make("Boozedrome", null), new Vector3(0f, 0f, 25f));
+            var drome = SceneryAt(Make("Boozedrome", null), new Vector3(12f, 0f, 25f));
             var sign = Make<Lichtkrant>("Lichtkrant", drome.transform);
             sign.text = Make("Text", sign.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
             SceneryAudio(drome, null);
@@ -216,22 +220,22 @@ namespace Example
             var clock = Make<Clock>("Clock", drome.transform);
             clock.text = Make("Face", clock.transform, typeof(RectTransform), typeof(Text)).GetComponent<Text>();
 
-            var jukebox = ScenerySpot("Jukebox", new Vector3(0f, 1f, 4f)).AddComponent<OnEPlaySound>();
+            var jukebox = ScenerySpot("Jukebox", new Vector3(12f, 1f, 4f)).AddComponent<OnEPlaySound>();
             SceneryAudio(jukebox.gameObject, null);
             jukebox.myMusic = new[] { Clip("Jukebox - Smartlap", 6f) };
 
-            var cannon = ScenerySpot("ConfettiCannon", new Vector3(0f, 1f, 8f));
+            var cannon = ScenerySpot("ConfettiCannon", new Vector3(12f, 1f, 9f));
             cannon.AddComponent<ParticleSystem>();
             cannon.AddComponent<onESpawnParticle>();
 
-            var zone = ScenerySpot("CrowdZone", new Vector3(0f, 1f, 12f));
+            var zone = ScenerySpot("CrowdZone", new Vector3(12f, 1f, 14f));
             var sfx = zone.AddComponent<TriggerSFX>();
             ScenerySet(sfx, "Sfx", SceneryAudio(zone, Clip("Crowd cheering", 30f)));
             ScenerySet(sfx, "StopOnLeave", true);
 
             var random = SceneryAudio(Make("Seagulls", null), null).gameObject.AddComponent<PlayRandomSound>();
             random.myMusic = new[] { Clip("Seagulls", 8f) };
-            random.timeBetweenClips = 20f;
+            random.timeBetweenClips = 10f;
             var bell = SceneryAudio(Make("ChurchBell", null), Clip("Bell", 3f)).gameObject.AddComponent<PlayAudioInterval>();
             bell.minDelay = 20f;
             bell.maxDelay = 30f;
@@ -258,8 +262,8 @@ namespace Example
 
         static void SceneryPartySpeaker()
         {
-            SceneryAt(Make("PartyMachineSpawn", null), new Vector3(5f, 1f, 5f));
-            SceneryAt(Make("partySpeakerPhoton", null, typeof(partySpeakerPhoton)), new Vector3(5f, 0.5f, 5f));
+            SceneryAt(Make("PartyMachineSpawn", null), new Vector3(10f, 1f, -5f));
+            SceneryAt(Make("partySpeakerPhoton", null, typeof(partySpeakerPhoton)), new Vector3(10f, 0.5f, -5f));
 
             GameObject prefab = EngineHost.NewPrefab("partySpeaker");
             EngineHost.RegisterResource(prefab.name, prefab);
@@ -301,20 +305,20 @@ namespace Example
             ScenerySet(sequencer, "kontjes", frames);
             ScenerySet(sequencer, "renderer", billboard);
 
-            var field = SceneryAt(Make<BoxCollider>("SuckerField", null).gameObject, new Vector3(15f, 3f, 15f)).GetComponent<BoxCollider>();
+            var field = SceneryAt(Make<BoxCollider>("SuckerField", null).gameObject, new Vector3(24f, 3f, 24f)).GetComponent<BoxCollider>();
             field.isTrigger = true;
             field.size = new Vector3(2f, 2f, 2f);
-            var ball = SceneryAt(Make<Rigidbody>("SuckerBall", null).gameObject, new Vector3(15f, 3f, 15f)).GetComponent<Rigidbody>();
+            var ball = SceneryAt(Make<Rigidbody>("SuckerBall", null).gameObject, new Vector3(24f, 3f, 24f)).GetComponent<Rigidbody>();
             ball.mass = 10f;
             ScenerySet(ball.gameObject.AddComponent<SuckerBall>(), "field", field);
             var attractor = ball.gameObject.AddComponent<Attractor>();
             ScenerySet(attractor, "ThisRigidbody", ball);
             ScenerySet(attractor, "gameManager", UnityEngine.Object.FindObjectOfType<GameManager>());
 
-            var railing = SceneryAt(Make<BoxCollider>("Railing", null).gameObject, new Vector3(0f, 1f, -6f));
-            railing.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+            var railing = SceneryAt(Make<BoxCollider>("Railing", null).gameObject, new Vector3(-12f, 1f, 10f));
+            railing.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 2f);
             railing.AddComponent<NietSpringen>();
-            var warp = ScenerySpot("MoonWarp", new Vector3(-4f, 1f, -5f)).AddComponent<WarpToMoon>();
+            var warp = ScenerySpot("MoonWarp", new Vector3(-10f, 1f, 13f)).AddComponent<WarpToMoon>();
             ScenerySet(warp, "WarpLocation", SceneryAt(Make("MoonLanding", null), new Vector3(0f, 100f, 300f)));
             var moon = SceneryAt(Make<BoxCollider>("MoonSurface", null).gameObject, new Vector3(0f, 99.5f, 300f));
             moon.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
@@ -379,19 +383,17 @@ namespace Example
     /// </summary>
     public class SceneryLightingView : MonoBehaviour
     {
-        float ambient = 1f;
-        float fog = 0.01f;
+        string shown;
 
         void LateUpdate()
         {
-            if (Mathf.Abs(RenderSettings.ambientIntensity - ambient) < 0.1f && Mathf.Abs(RenderSettings.fogDensity - fog) < 0.005f)
+            string text = string.Format(System.Globalization.CultureInfo.InvariantCulture, "lighting: ambient {0:0.0} reflection {1:0.0} fog {2:0.00}",
+                RenderSettings.ambientIntensity, RenderSettings.reflectionIntensity, RenderSettings.fogDensity);
+            if (text != shown)
             {
-                return;
+                shown = text;
+                HostOutput.Screen(text);
             }
-            ambient = RenderSettings.ambientIntensity;
-            fog = RenderSettings.fogDensity;
-            HostOutput.Screen(string.Format(System.Globalization.CultureInfo.InvariantCulture,
-                "lighting: ambient {0:0.00} reflection {1:0.00} fog {2:0.000}", ambient, RenderSettings.reflectionIntensity, fog));
         }
     }
 

@@ -195,7 +195,7 @@ namespace Example
             var mini = Make("MiniMap", handler.Map.transform, typeof(RectTransform), typeof(MiniMapCameraController));
             ((RectTransform)mini.transform).sizeDelta = new Vector2(256f, 256f);
             var miniMap = mini.GetComponent<MiniMapCameraController>();
-            WorldSet(miniMap, "cameraBounds", new Rect(-30f, -30f, 60f, 60f));
+            WorldSet(miniMap, "cameraBounds", new Rect(-50f, -50f, 100f, 100f));
             WorldSet(miniMap, "cameraTransform", miniCamera.transform);
             WorldSet(miniMap, "camera", miniCamera);
             WorldSet(miniMap, "minZoom", 5f);
@@ -387,6 +387,7 @@ namespace Example
             EngineHost.RegisterResource(tt.name, tt);
             var view = tt.AddComponent<PhotonView>();
             tt.AddComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
+            tt.AddComponent<Rigidbody>().isKinematic = true;
             var networkCollider = tt.AddComponent<BoxCollider>();
             networkCollider.enabled = false;
             var listener = tt.AddComponent<AudioListener>();

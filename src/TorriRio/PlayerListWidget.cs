@@ -35,6 +35,7 @@ namespace TorriRio
         public void OnNetwokedPlayerAdded(string id, string name)
         {
             PlayerEntry row = Instantiate(rowPrefab, content);
+            row.name = name;
             row.mutedMap = mutedMap;
             row.Init(id, name);
             rows.Add(row);

@@ -264,7 +264,7 @@ namespace StandIn
 
         private static readonly string[] TransformShown =
         {
-            "position", "localPosition", "localScale", "anchoredPosition", "sizeDelta"
+            "position", "localPosition", "eulerAngles", "localScale", "anchoredPosition", "sizeDelta"
         };
 
         // A member's value as text, or null when it is not shown.

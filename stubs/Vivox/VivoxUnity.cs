@@ -183,8 +183,23 @@ namespace VivoxUnity
 
         public string ParticipantId { get; private set; }
         public bool IsSelf { get; private set; }
-        public bool LocalMute { get; set; }
+        private bool localMute;
+
         public AccountId Account { get; private set; }
+
+        // What the listener hears changes, so the stand-in says so.
+        public bool LocalMute
+        {
+            get { return localMute; }
+            set
+            {
+                if (localMute != value)
+                {
+                    StandIn.HostOutput.Log("Vivox: " + Account.DisplayName + (value ? " muted for this client" : " audible for this client"));
+                }
+                localMute = value;
+            }
+        }
 
         public bool SpeechDetected
         {
@@ -247,6 +262,20 @@ namespace VivoxUnity
 
     internal class AudioDevices : IAudioDevices
     {
-        public bool Muted { get; set; }
+        private bool muted;
+
+        // Whether the microphone transmits changes what others hear, so the stand-in says so.
+        public bool Muted
+        {
+            get { return muted; }
+            set
+            {
+                if (muted != value)
+                {
+                    StandIn.HostOutput.Log(value ? "Vivox: microphone muted" : "Vivox: microphone open");
+                }
+                muted = value;
+            }
+        }
     }
 }
