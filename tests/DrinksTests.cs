@@ -2,7 +2,6 @@
 // 18, 22) run as the example runs them, and the rules they rest on.
 using System;
 using System.IO;
-using System.Reflection;
 using Example;
 using Photon.Pun;
 using StandIn;
@@ -31,6 +30,17 @@ namespace Tests
         static GameObject Find(string path)
         {
             return Program.Find(path);
+        }
+
+        /// <summary>Looks at Okkie01 until it is marked, then until the camera shake it starts is over.</summary>
+        static void LookAtOkkie()
+        {
+            Okkie okkie = Find("SecretOkkies/Okkie01/Golden").GetComponent<Okkie>();
+            Harness.Run("axis Horizontal -1 0.67");
+            Harness.Until(() => okkie.markTime > 0f, 5f, "the okkie marked");
+            Assert.True(okkie.interactable.activeSelf);
+            Harness.Until(() => okkie.markTime <= 0f, 5f, "the shake's end");
+            Harness.Run("wait 0.5");
         }
 
         static void Hold(KeyCode key, bool held, float seconds)
@@ -105,15 +115,16 @@ namespace Tests
         {
             Harness.EnterWorld();
             TorriRio.BarManager.knownBeerBottles.Clear();
+            TorriRio.BarManager.singleton.maxRigidBodies = 5;
             Harness.Run(ToOldBar);
             GameObject first = null;
-            for (int i = 0; i < 50; i++)
+            for (int i = 0; i < 6; i++)
             {
                 Harness.Run("press E\npress R\npress R\npress R");
                 first = first ?? TorriRio.BarManager.myBeerBottle;
             }
             Harness.Run("wait 0.1");
-            Assert.Equal(49, TorriRio.BarManager.knownBeerBottles.Count);
+            Assert.Equal(4, TorriRio.BarManager.knownBeerBottles.Count);
             Assert.Equal(TorriRio.BarManager.myBeerBottle, TorriRio.BarManager.knownBeerBottles[0]);
             Assert.DoesNotContain(first, TorriRio.BarManager.knownBeerBottles);
         }
@@ -156,10 +167,8 @@ namespace Tests
         public void OkkieIsMarkedCollectedAndStillCountedAfterARestart()
         {
             Harness.EnterWorld();
-            Harness.Run("wait 1.6");
-            Assert.True(Find("SecretOkkies/Okkie01/Golden").GetComponent<Okkie>().markTime > 0f);
-            Assert.True(Find("SecretOkkies/Okkie01/Golden/PressE").activeSelf);
-            Harness.Run("wait 2\npress E\nwait 0.1");
+            LookAtOkkie();
+            Harness.Run("press E\nwait 0.1");
             Harness.Expect("Canvas/Announcement: You found Secret Golden Okkie 1 of 50!");
             Assert.Equal(1, PlayerPrefs.GetInt("1 - EWERK2022Okkie01"));
             Assert.True(Find("SecretOkkies/Okkie01/Found").activeSelf);
@@ -183,9 +192,22 @@ namespace Tests
         public void EachOkkieCountHasItsAnnouncement(int before, string announcement)
         {
             Harness.EnterWorld();
+            LookAtOkkie();
             SecretOkkieSniper.SetOkkies(before);
-            Harness.Run("wait 3.6\npress E\nwait 0.1");
+            Harness.Run("press E\nwait 0.1");
             Harness.Expect("Canvas/Announcement: " + announcement);
+        }
+
+        [Theory]
+        [InlineData(19, 4.5f, 5f)]
+        [InlineData(20, 6.75f, 8.111f)]
+        public void TwentyOkkiesUnlockFasterRunningAndHigherJumps(int okkies, float metres, float jumpForce)
+        {
+            Harness.EnterWorld();
+            SecretOkkieSniper.SetOkkies(okkies);
+            Harness.Run("hold W 1");
+            Assert.Equal(metres, Player.transform.position.z, 1);
+            Assert.Equal(jumpForce, Player.GetComponent<PlayerMovement>().jumpForce, 3);
         }
 
         [Fact]
@@ -193,9 +215,14 @@ namespace Tests
         {
             Harness.EnterWorld();
             var gta = Player.GetComponent<PlayerGTA>();
+            Light flashlight = Player.transform.Find("Characters/Flashlight").GetComponent<Light>();
+            Harness.Run("press F");
+            Assert.True(flashlight.enabled);
             Harness.Run("press C\npress X\nwait 1.1");
             Assert.Equal(PlayerGTA.PlayerMode.Car, gta.GetPlayerMode());
             Assert.Equal("GolfCart", gta.CarName);
+            Assert.False(flashlight.enabled);
+            Assert.Equal("FirstPersonPos", Camera.main.GetComponent<EVP.VehicleCameraController>().attachTo.attachTarget.name);
             SecretOkkieSniper.SetOkkies(8);
             Harness.Run("press X");
             Assert.Equal("Tractor", gta.CarName);

@@ -186,7 +186,7 @@ namespace Example
             return car;
         }
 
-        // 50 okkies: two at eye height ahead of the start (straight and 3 m right), the rest high up.
+        // 50 okkies: two at eye height 3 m left and right of the start's view, the rest high up.
         static void BuildDrinksOkkies()
         {
             var root = Make("SecretOkkies", null, typeof(AudioSource));
@@ -196,7 +196,7 @@ namespace Example
             {
                 var okkie = Make("Okkie" + (i + 1).ToString("D2"), root.transform);
                 okkie.tag = "Okkie";
-                okkie.transform.position = i < 2 ? new Vector3(3f * i, 1.9f, 8f) : new Vector3(-27f + (i % 10) * 6f, 12f, -24f + (i / 10) * 12f);
+                okkie.transform.position = i < 2 ? new Vector3(6f * i - 3f, 1.9f, 8f) : new Vector3(-27f + (i % 10) * 6f, 12f, -24f + (i / 10) * 12f);
                 var golden = Make<Okkie>("Golden", okkie.transform);
                 golden.interactable = Make("PressE", golden.transform);
                 golden.interactable.SetActive(false);

@@ -34,6 +34,7 @@ namespace StandIn
 
         public static void Reset()
         {
+            loggedExceptions.Clear();
             foreach (GameObject go in objects.ToArray())
             {
                 if (go.transformField.parentField == null)
@@ -522,10 +523,16 @@ namespace StandIn
             return null;
         }
 
+        /// <summary>Each distinct exception is printed once, as the console's Collapse shows it.</summary>
         private static void LogException(Exception e)
         {
-            HostOutput.Log("Exception: " + e);
+            if (loggedExceptions.Add(e.ToString()))
+            {
+                HostOutput.Log("Exception: " + e);
+            }
         }
+
+        private static readonly HashSet<string> loggedExceptions = new HashSet<string>();
 
         internal static bool SendMessage(GameObject go, string name, object value)
         {

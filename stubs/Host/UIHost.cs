@@ -89,33 +89,17 @@ namespace StandIn
                 return;
             }
             InputField field = go.GetComponent<InputField>();
-            TMP_InputField tmpField = go.GetComponent<TMP_InputField>();
             TMP_Dropdown dropdown = go.GetComponent<TMP_Dropdown>();
             Slider slider = go.GetComponent<Slider>();
-            if (field != null || tmpField != null)
+            if (field != null)
             {
-                if (field != null)
-                {
-                    field.text = text;
-                }
-                if (tmpField != null)
-                {
-                    tmpField.text = text;
-                }
+                field.text = text;
                 bool held = Input.GetKey(KeyCode.Return);
                 HostInput.SetKey(KeyCode.Return, true);
                 try
                 {
-                    if (field != null)
-                    {
-                        field.onEndEdit.Invoke(field.text);
-                        field.onSubmit.Invoke(field.text);
-                    }
-                    if (tmpField != null)
-                    {
-                        tmpField.onEndEdit.Invoke(tmpField.text);
-                        tmpField.onSubmit.Invoke(tmpField.text);
-                    }
+                    field.onEndEdit.Invoke(field.text);
+                    field.onSubmit.Invoke(field.text);
                 }
                 finally
                 {

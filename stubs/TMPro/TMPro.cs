@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro (TMPro): texts, the dropdown and the input field hold their values and invoke
+// Stand-in for TextMeshPro (TMPro): texts and the dropdown hold their values and invoke
 // their events; a text (or a dropdown's shown option) that changes prints one screen line.
 using System;
 using System.Collections.Generic;
@@ -90,46 +90,6 @@ namespace TMPro
             string old = shownText;
             shownText = valueIndex < options.Count ? options[valueIndex].text ?? "" : "";
             StandIn.UIHost.Shown(this, old, shownText);
-        }
-    }
-
-    public class TMP_InputField : Selectable
-    {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [SerializeField] private string textValue = "";
-
-        // The text shown inside the field; it follows the field's text.
-        public TMP_Text textComponent;
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public SubmitEvent onSubmit = new SubmitEvent();
-
-        public string text
-        {
-            get { return textValue; }
-            set
-            {
-                string next = value ?? "";
-                if (next == textValue)
-                {
-                    return;
-                }
-                textValue = next;
-                if (textComponent != null)
-                {
-                    textComponent.text = next;
-                }
-                onValueChanged.Invoke(next);
-            }
         }
     }
 }
