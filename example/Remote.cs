@@ -58,7 +58,8 @@ namespace Example
                     avatars.Remove(nick);
                     break;
                 case "move":
-                    Move(avatars[nick], new Vector3(Number(words[3]), Number(words[4]), Number(words[5])), words.Length > 6 && words[6] == "male");
+                    var extra = new List<string>(words).GetRange(6, words.Length - 6);
+                    Move(avatars[nick], new Vector3(Number(words[3]), Number(words[4]), Number(words[5])), extra.Contains("male"), extra);
                     break;
                 case "show":
                     Transform part = words.Length > 3 ? avatars[nick].transform.Find(words[3]) : avatars[nick].transform;
@@ -73,9 +74,9 @@ namespace Example
         /// <summary>
         /// What the avatar's owner sends from that place: every view of the avatar gets the values its
         /// observed components read, in their order (pose; not driving, car 0, this scene; no snor and
-        /// the gender; every bodily function off).
+        /// the gender; the bodily functions whose input names are listed on, the others off).
         /// </summary>
-        static void Move(GameObject avatar, Vector3 position, bool male)
+        static void Move(GameObject avatar, Vector3 position, bool male, List<string> active)
         {
             foreach (PhotonView view in avatar.GetComponentsInChildren<PhotonView>(true))
             {
@@ -102,9 +103,9 @@ namespace Example
                     else if (c is BodilyFunction)
                     {
                         var functions = (Array)typeof(BodilyFunction).GetField("functions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(c);
-                        for (int i = 0; i < functions.Length; i++)
+                        foreach (object function in functions)
                         {
-                            values.Add(false);
+                            values.Add(active.Contains((string)function.GetType().GetField("inputName").GetValue(function)));
                         }
                     }
                 }

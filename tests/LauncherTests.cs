@@ -220,7 +220,7 @@ namespace Tests
         public void LeavingTheRoomReturnsToTheLauncher()
         {
             Harness.EnterWorld();
-            GameManager.Instance.LeaveRoom();
+            Harness.Run("press Escape\nclick Canvas/Menu/QuitButton\nclick Canvas/Menu/Quit/LeaveButton");
             Harness.Until(() => SceneManager.GetActiveScene().buildIndex == 0, 10f, "scene 0");
             Harness.Run("wait 0.5");
             Assert.True(Harness.Shown("Canvas/SignIn"));

@@ -45,6 +45,8 @@ namespace Example
             Make<HelpToggle>("HelpToggle", canvas.transform).helpPanel = help;
             var manager = Make<GameManager>("GameManager", null);
             manager.loadSettings = WorldMenu(canvas.transform, portal.gameObject, compo);
+            // The quit panel's way back to the launcher: leaving the room.
+            WorldButton("LeaveButton", canvas.transform.Find("Menu/Quit"), manager.LeaveRoom);
             GameObject player = WorldPlayer();
             ChatPlayerParts(player);
             DrinksPlayerParts(player);
