@@ -431,6 +431,7 @@ namespace Example
             WorldSet(drinks, "audioSource", tt.AddComponent<AudioSource>());
             WorldSet(drinks, "vomit", Make<ParticleSystem>("Vomit", tt.transform));
             WorldSet(drinks, "propLocator", Make("PropLocator", model.transform).transform);
+            WorldSet(drinks, "slurpSounds", new[] { Clip("Slurp", 1f) });
             tt.AddComponent<Respawn>().messages = new string[0];
             // Respawn asks PlayerGTA for the mode: the TT avatar keeps one that never drives.
             var gta = tt.AddComponent<PlayerGTA>();
