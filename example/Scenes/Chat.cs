@@ -2,7 +2,6 @@
 // panel, input, channel toggles, settings tabs and scroll panel), the player list with its row
 // prefab, the moderation panel (RPCController) and the player prefab's talking head and RPC handler.
 using System;
-using System.Reflection;
 using Second.Poo;
 using StandIn;
 using TMPro;
@@ -44,8 +43,8 @@ namespace Example
             Text count = ChatText("PlayerCount", chat.transform, "");
 
             PlayerListWidget list = Make<PlayerListWidget>("PlayerList", chat.transform);
-            ChatSet(list, "content", Make("Content", list.transform, typeof(RectTransform)).transform);
-            ChatSet(list, "rowPrefab", ChatRowPrefab());
+            Set(list, "content", Make("Content", list.transform, typeof(RectTransform)).transform);
+            Set(list, "rowPrefab", ChatRowPrefab());
 
             settings.chatTab = chatTab.gameObject;
             settings.chatText = channelText.gameObject;
@@ -56,13 +55,13 @@ namespace Example
             GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
             gui.gameManager = manager.gameObject;
             manager.loadSettings.chatGui = gui;
-            ChatSet(gui, "ChannelsToJoinOnConnect", ChatChannels.Clone());
-            ChatSet(gui, "HistoryLengthToFetch", 10);
-            ChatSet(gui, "ChatPanel", (RectTransform)panel);
-            ChatSet(gui, "InputFieldChat", input);
-            ChatSet(gui, "CurrentChannelText", channelText);
-            ChatSet(gui, "ChannelToggleToInstantiate", channelToggle);
-            ChatSet(gui, "playerList", list);
+            Set(gui, "ChannelsToJoinOnConnect", ChatChannels.Clone());
+            Set(gui, "HistoryLengthToFetch", 10);
+            Set(gui, "ChatPanel", (RectTransform)panel);
+            Set(gui, "InputFieldChat", input);
+            Set(gui, "CurrentChannelText", channelText);
+            Set(gui, "ChannelToggleToInstantiate", channelToggle);
+            Set(gui, "playerList", list);
             Remote.Channel = ChatChannels[0];
 
             ChatModeration();
@@ -95,19 +94,19 @@ namespace Example
         {
             GameObject row = EngineHost.NewPrefab("PlayerEntry");
             PlayerEntry entry = row.AddComponent<PlayerEntry>();
-            ChatSet(entry, "label", Make<TextMeshProUGUI>("Label", row.transform));
+            Set(entry, "label", Make<TextMeshProUGUI>("Label", row.transform));
             Toggle mute = ChatToggle("Mute", row.transform, false, entry.OnToggleMute);
             Toggle hide = ChatToggle("Hide", row.transform, false, entry.OnToggleHide);
-            ChatSet(entry, "toggleMute", mute);
-            ChatSet(entry, "toggleHide", hide);
-            ChatSet(entry, "muteUncheckedImage", Make<Image>("Unchecked", mute.transform));
-            ChatSet(entry, "hideUncheckedImage", Make<Image>("Unchecked", hide.transform));
+            Set(entry, "toggleMute", mute);
+            Set(entry, "toggleHide", hide);
+            Set(entry, "muteUncheckedImage", Make<Image>("Unchecked", mute.transform));
+            Set(entry, "hideUncheckedImage", Make<Image>("Unchecked", hide.transform));
             entry.toggleMuteSound = ChatToggle("MuteSound", row.transform, false, entry.OnToggleMuteSound);
             Image icon = Make<Image>("Background", entry.toggleMuteSound.transform);
             entry.soundTglBackground = icon.gameObject;
-            ChatSet(entry, "speakingImage", ChatSprite("Speaking"));
+            Set(entry, "speakingImage", ChatSprite("Speaking"));
             icon.sprite = ChatSprite("NotSpeaking");
-            ChatSet(entry, "notSpeakingImage", icon.sprite);
+            Set(entry, "notSpeakingImage", icon.sprite);
             return entry;
         }
 
@@ -172,17 +171,6 @@ namespace Example
             Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
             sprite.name = name;
             return sprite;
-        }
-
-        /// <summary>A serialized (inspector) field that the component keeps private.</summary>
-        static void ChatSet(object target, string field, object value)
-        {
-            FieldInfo f = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f == null)
-            {
-                throw new ArgumentException(target.GetType().Name + " has no field " + field);
-            }
-            f.SetValue(target, value);
         }
     }
 }

@@ -26,12 +26,12 @@ namespace Example
 
             // The bars stand beside the start; their trigger volumes let rays pass.
             var bar = DrinksVolume("Bar", new Vector3(6f, 1f, 0f), new Vector3(4f, 2f, 4f)).AddComponent<TorriRio.BarInstance>();
-            WorldSet(bar, "beerBottlePrefabs", new[] { beer, pils });
+            Set(bar, "beerBottlePrefabs", new[] { beer, pils });
             bar.beerOpen = DrinksAudio(bar.gameObject, "BeerOpen", 0.5f);
             var oldBar = DrinksVolume("OldBar", new Vector3(-6f, 1f, 0f), new Vector3(4f, 2f, 4f)).AddComponent<global::BarInstance>();
-            WorldSet(oldBar, "beerBottlePrefabs", new[] { wine });
+            Set(oldBar, "beerBottlePrefabs", new[] { wine });
             var dub = DrinksVolume("Dubmarine", new Vector3(12f, 1f, 0f), new Vector3(4f, 2f, 4f)).AddComponent<Dubmarine>();
-            WorldSet(dub, "beerBottlePrefabs", new[] { schnapps });
+            Set(dub, "beerBottlePrefabs", new[] { schnapps });
             dub.schnappsTime = 5f;
 
             // The camera: the post-processing passes (18 bloom, 19 exposure, 20 drunk), the vehicle camera.
@@ -68,7 +68,7 @@ namespace Example
                 go.transform.SetParent(track.transform, true);
                 checkpoints[i] = go.AddComponent<TimeTrialCheckpoint>();
             }
-            WorldSet(track, "checkpointsInOrder", checkpoints);
+            Set(track, "checkpointsInOrder", checkpoints);
 
             // The photobooth with its own camera rendering into a texture, the flash and the shutter.
             var booth = DrinksVolume("Photoboot", new Vector3(-6f, 1f, 6f), new Vector3(4f, 2f, 4f)).AddComponent<Photoboot>();
@@ -92,11 +92,11 @@ namespace Example
             var drinks = player.GetComponent<PlayerDrinks>();
             var hand = Make("PropLocator", human);
             hand.transform.localPosition = new Vector3(0.3f, 1.2f, 0.3f);
-            WorldSet(drinks, "propLocator", hand.transform);
-            WorldSet(drinks, "slurpSounds", new[] { Clip("Slurp", 1f) });
-            WorldSet(drinks, "vomit", vomit);
-            WorldSet(drinks, "soberRate", 20f);
-            WorldSet(drinks, "vomitEfficiency", 0.1f);
+            Set(drinks, "propLocator", hand.transform);
+            Set(drinks, "slurpSounds", new[] { Clip("Slurp", 1f) });
+            Set(drinks, "vomit", vomit);
+            Set(drinks, "soberRate", 20f);
+            Set(drinks, "vomitEfficiency", 0.1f);
 
             // Pee follows its button (P); vomiting (V) lasts at most 2 s, then needs 3 s released.
             Type kind = typeof(BodilyFunction).GetNestedType("Function", BindingFlags.NonPublic);
@@ -105,14 +105,14 @@ namespace Example
             for (int i = 0; i < 2; i++)
             {
                 object f = Activator.CreateInstance(kind);
-                WorldSet(f, "inputName", rows[i, 0]);
-                WorldSet(f, "fluid", rows[i, 1]);
-                WorldSet(f, "maxDuration", rows[i, 2]);
-                WorldSet(f, "timeout", rows[i, 3]);
-                WorldSet(f, "sfxLoop", Clip(rows[i, 0] + "Sound", 2f));
+                Set(f, "inputName", rows[i, 0]);
+                Set(f, "fluid", rows[i, 1]);
+                Set(f, "maxDuration", rows[i, 2]);
+                Set(f, "timeout", rows[i, 3]);
+                Set(f, "sfxLoop", Clip(rows[i, 0] + "Sound", 2f));
                 functions.SetValue(f, i);
             }
-            WorldSet(player.GetComponent<BodilyFunction>(), "functions", functions);
+            Set(player.GetComponent<BodilyFunction>(), "functions", functions);
 
             // The car models the avatar sits in, unlocked by okkies; the first is the golf cart.
             var gta = player.GetComponent<PlayerGTA>();
@@ -125,9 +125,9 @@ namespace Example
             };
             foreach (string wheel in new[] { "wheel_f_l", "wheel_f_r", "wheel_b_l", "wheel_b_r" })
             {
-                WorldSet(gta, wheel, Make(wheel, gta.carModels[0].transform).transform);
+                Set(gta, wheel, Make(wheel, gta.carModels[0].transform).transform);
             }
-            WorldSet(gta, "golfCartPrefab", DrinksCartPrefab());
+            Set(gta, "golfCartPrefab", DrinksCartPrefab());
         }
 
         /// <summary>The golf cart that PlayerGTA drives, its dashboard with the nitro gauge.</summary>
@@ -146,9 +146,9 @@ namespace Example
             var nitro = cart.AddComponent<VehicleNitro>();
             nitro.afterBurnerAudioSource = DrinksAudio(cart, "AfterBurner", 2f);
             var dash = Make("Dashboard", cart.transform, typeof(RectTransform));
-            WorldSet(nitro, "gaugeSlider", Make("NitroGauge", dash.transform, typeof(RectTransform)).AddComponent<Slider>());
-            WorldSet(nitro, "gaugeImageFade0", Make("GaugeFade0", dash.transform, typeof(RectTransform)).AddComponent<Image>());
-            WorldSet(nitro, "gaugeImageFade1", Make("GaugeFade1", dash.transform, typeof(RectTransform)).AddComponent<Image>());
+            Set(nitro, "gaugeSlider", Make("NitroGauge", dash.transform, typeof(RectTransform)).AddComponent<Slider>());
+            Set(nitro, "gaugeImageFade0", Make("GaugeFade0", dash.transform, typeof(RectTransform)).AddComponent<Image>());
+            Set(nitro, "gaugeImageFade1", Make("GaugeFade1", dash.transform, typeof(RectTransform)).AddComponent<Image>());
             var particles = cart.AddComponent<VehicleParticles>();
             particles.skid = DrinksAudio(cart, "Skid", 1f);
             particles.handbrake = Make<ParticleSystem>("HandbrakeSmoke", cart.transform);
@@ -200,7 +200,7 @@ namespace Example
                 var golden = Make<Okkie>("Golden", okkie.transform);
                 golden.interactable = Make("PressE", golden.transform);
                 golden.interactable.SetActive(false);
-                WorldSet(golden.gameObject.AddComponent<OkkieShake>(), "okkie", golden);
+                Set(golden.gameObject.AddComponent<OkkieShake>(), "okkie", golden);
                 var bobble = golden.gameObject.AddComponent<Bobble>();
                 bobble.rotateX = 15f;
                 bobble.translateY = 0.1f;

@@ -4,7 +4,6 @@
 // toolkit's widget prefabs, and the avatar model that the avatar window edits.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Second.Poo;
 using StandIn;
 using TMPro;
@@ -145,15 +144,15 @@ namespace Example
             List<GameObject> hair = LauncherStyles(scaler, hairRenderers, null, "Mohawk", "Bob", "Curls");
             List<GameObject> facialHair = LauncherStyles(scaler, null, "Shaven", "Moustache", "Beard");
 
-            LauncherSet(window, "hairStyles", hair);
-            LauncherSet(window, "facialHairStyles", facialHair);
-            LauncherSet(window, "hairRenderers", hairRenderers.ToArray());
-            LauncherSet(window, "shirtLogos", LauncherIcons("Blank", "Star", "Heart"));
-            LauncherSet(window, "pantsPatterns", LauncherIcons("Grey", "Stripes", "Dots"));
-            LauncherSet(window, "resetImage", LauncherSprite("Reset"));
-            LauncherSet(window, "playerLabel", Make<TextMeshPro>("Label", model));
-            LauncherSet(window, "rootScaler", scaler);
-            LauncherSet(window, "blendShapedMesh", body);
+            Set(window, "hairStyles", hair);
+            Set(window, "facialHairStyles", facialHair);
+            Set(window, "hairRenderers", hairRenderers.ToArray());
+            Set(window, "shirtLogos", LauncherIcons("Blank", "Star", "Heart"));
+            Set(window, "pantsPatterns", LauncherIcons("Grey", "Stripes", "Dots"));
+            Set(window, "resetImage", LauncherSprite("Reset"));
+            Set(window, "playerLabel", Make<TextMeshPro>("Label", model));
+            Set(window, "rootScaler", scaler);
+            Set(window, "blendShapedMesh", body);
         }
 
         /// <summary>One hidden object per style name (null keeps a "none" slot).</summary>
@@ -200,12 +199,6 @@ namespace Example
         static Material LauncherMaterial(string name)
         {
             return new Material(Shader.Find("Standard")) { name = name };
-        }
-
-        /// <summary>A serialized private field, as the inspector sets it.</summary>
-        static void LauncherSet(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
     }
 }

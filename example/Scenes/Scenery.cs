@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Assets.WasapiAudio.Scripts.Unity;
 using DG.Tweening;
 using Photon.Pun;
@@ -51,15 +50,15 @@ namespace Example
             Light moon = Make<Light>("Moon", go.transform);
             moon.color = new Color(0.6f, 0.7f, 1f);
             var indoor = go.AddComponent<IndoorAmbientControl>();
-            ScenerySet(indoor, "fadeRange", 1f);
-            ScenerySet(indoor, "ambientIntensity", 0.3f);
-            ScenerySet(cycle, "sun", sun);
-            ScenerySet(cycle, "moon", moon);
-            ScenerySet(cycle, "ambientModifiers", new IAmbientModifier[] { indoor });
-            ScenerySet(cycle, "nightFogDensity", 0.03f);
-            ScenerySet(cycle, "nightFogColor", new Color(0.05f, 0.05f, 0.15f, 1f));
+            Set(indoor, "fadeRange", 1f);
+            Set(indoor, "ambientIntensity", 0.3f);
+            Set(cycle, "sun", sun);
+            Set(cycle, "moon", moon);
+            Set(cycle, "ambientModifiers", new IAmbientModifier[] { indoor });
+            Set(cycle, "nightFogDensity", 0.03f);
+            Set(cycle, "nightFogColor", new Color(0.05f, 0.05f, 0.15f, 1f));
             // Local clock hours (UTC + 2) with the sun's altitude and azimuth in degrees.
-            ScenerySet(cycle, "sunPath", new[]
+            Set(cycle, "sunPath", new[]
             {
                 new SunPosition(5.5f, 0f, 50f), new SunPosition(9f, 30f, 100f), new SunPosition(13.5f, 58f, 180f),
                 new SunPosition(18f, 30f, 260f), new SunPosition(21.5f, 0f, 310f),
@@ -73,8 +72,8 @@ namespace Example
             hall.size = new Vector3(8f, 6f, 8f);
 
             var lamps = Make<NightLight>("StreetLights", null);
-            ScenerySet(lamps, "dayNightCycle", cycle);
-            ScenerySet(lamps, "enableDuringHours", new[] { new Vector2(20f, 6f) });
+            Set(lamps, "dayNightCycle", cycle);
+            Set(lamps, "enableDuringHours", new[] { new Vector2(20f, 6f) });
             Make<Light>("Lamp1", lamps.transform);
             Make<Light>("Lamp2", lamps.transform);
 
@@ -106,7 +105,7 @@ namespace Example
             SceneryButton("UpdatePlaylist", panel, manager.UpdatePlaylistData);
             SceneryButton("Refresh", panel, manager.RefreshStream);
             GameObject thumbnail = Make("Thumbnail", panel, typeof(RectTransform), typeof(Image));
-            ScenerySet(go.AddComponent<VideoScreenAssigner>(), "thumbnails", new[] { thumbnail });
+            Set(go.AddComponent<VideoScreenAssigner>(), "thumbnails", new[] { thumbnail });
             manager.fullScreenVideo = Make("FullScreenVideo", menu.transform.parent, typeof(RectTransform), typeof(Image));
             manager.fullScreenVideo.SetActive(false);
 
@@ -230,8 +229,8 @@ namespace Example
 
             var zone = ScenerySpot("CrowdZone", new Vector3(12f, 1f, 14f));
             var sfx = zone.AddComponent<TriggerSFX>();
-            ScenerySet(sfx, "Sfx", SceneryAudio(zone, Clip("Crowd cheering", 30f)));
-            ScenerySet(sfx, "StopOnLeave", true);
+            Set(sfx, "Sfx", SceneryAudio(zone, Clip("Crowd cheering", 30f)));
+            Set(sfx, "StopOnLeave", true);
 
             var random = SceneryAudio(Make("Seagulls", null), null).gameObject.AddComponent<PlayRandomSound>();
             random.myMusic = new[] { Clip("Seagulls", 8f) };
@@ -292,7 +291,7 @@ namespace Example
             windmill.speed = 45f;
             Make<cubeRotate>("DiscoBall", null).RotateAmount = new Vector3(0f, 5f, 0f);
             var neon = Make<Blink>("NeonSign", null);
-            ScenerySet(neon, "BlinkableGameObject", Make("Neon", neon.transform));
+            Set(neon, "BlinkableGameObject", Make("Neon", neon.transform));
 
             var billboard = Make<MeshRenderer>("Billboard", null);
             billboard.sharedMaterial = new Material(Shader.Find("Standard")) { name = "Billboard" };
@@ -302,24 +301,24 @@ namespace Example
                 frames.Add(new Texture2D(4, 4) { name = "kontje" + i });
             }
             var sequencer = billboard.gameObject.AddComponent<PngSequencer>();
-            ScenerySet(sequencer, "kontjes", frames);
-            ScenerySet(sequencer, "renderer", billboard);
+            Set(sequencer, "kontjes", frames);
+            Set(sequencer, "renderer", billboard);
 
             var field = SceneryAt(Make<BoxCollider>("SuckerField", null).gameObject, new Vector3(24f, 3f, 24f)).GetComponent<BoxCollider>();
             field.isTrigger = true;
             field.size = new Vector3(2f, 2f, 2f);
             var ball = SceneryAt(Make<Rigidbody>("SuckerBall", null).gameObject, new Vector3(24f, 3f, 24f)).GetComponent<Rigidbody>();
             ball.mass = 10f;
-            ScenerySet(ball.gameObject.AddComponent<SuckerBall>(), "field", field);
+            Set(ball.gameObject.AddComponent<SuckerBall>(), "field", field);
             var attractor = ball.gameObject.AddComponent<Attractor>();
-            ScenerySet(attractor, "ThisRigidbody", ball);
-            ScenerySet(attractor, "gameManager", UnityEngine.Object.FindObjectOfType<GameManager>());
+            Set(attractor, "ThisRigidbody", ball);
+            Set(attractor, "gameManager", UnityEngine.Object.FindObjectOfType<GameManager>());
 
             var railing = SceneryAt(Make<BoxCollider>("Railing", null).gameObject, new Vector3(-12f, 1f, 10f));
             railing.GetComponent<BoxCollider>().size = new Vector3(1f, 2f, 2f);
             railing.AddComponent<NietSpringen>();
             var warp = ScenerySpot("MoonWarp", new Vector3(-10f, 1f, 13f)).AddComponent<WarpToMoon>();
-            ScenerySet(warp, "WarpLocation", SceneryAt(Make("MoonLanding", null), new Vector3(0f, 100f, 300f)));
+            Set(warp, "WarpLocation", SceneryAt(Make("MoonLanding", null), new Vector3(0f, 100f, 300f)));
             var moon = SceneryAt(Make<BoxCollider>("MoonSurface", null).gameObject, new Vector3(0f, 99.5f, 300f));
             moon.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
 
@@ -336,13 +335,13 @@ namespace Example
             Make("Alpaca1", herd.transform);
             Make("Alpaca2", herd.transform);
             var bouncers = Make<AlpacaBouncers>("AlpacaBouncers", null);
-            ScenerySet(bouncers, "Alpacas", herd);
-            ScenerySet(bouncers, "btn", Make<AlpacaButton>("AlpacaButton", hud.transform));
+            Set(bouncers, "Alpacas", herd);
+            Set(bouncers, "btn", Make<AlpacaButton>("AlpacaButton", hud.transform));
             var check = Make("ShowNames", hud.transform, typeof(RectTransform), typeof(Toggle));
             var icon = Make<Image>("Icon", check.transform);
-            ScenerySet(check.AddComponent<IconCheckbox>(), "target", icon);
-            ScenerySet(check.GetComponent<IconCheckbox>(), "unChecked", ScenerySprite("unchecked"));
-            ScenerySet(check.GetComponent<IconCheckbox>(), "isChecked", ScenerySprite("checked"));
+            Set(check.AddComponent<IconCheckbox>(), "target", icon);
+            Set(check.GetComponent<IconCheckbox>(), "unChecked", ScenerySprite("unchecked"));
+            Set(check.GetComponent<IconCheckbox>(), "isChecked", ScenerySprite("checked"));
             Make("PartyButton", hud.transform, typeof(RectTransform), typeof(Button), typeof(UnityUIIsShit), typeof(ButtonAnimator))
                 .GetComponent<ButtonAnimator>().animation = ButtonAnimator.ButtonAnimation.Zoom;
             Make<forceObjectOrder>("Background", hud.transform).index = 0;
@@ -361,20 +360,6 @@ namespace Example
             return go;
         }
 
-        /// <summary>Sets a field as the inspector would, private ones too.</summary>
-        static void ScenerySet(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + field);
-        }
     }
 
     /// <summary>

@@ -75,21 +75,6 @@ namespace Example
             return box;
         }
 
-        /// <summary>Sets a field as the inspector would, private ones too.</summary>
-        static void WorldSet(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + field);
-        }
-
         static Text WorldText(string name, Transform parent, string text)
         {
             var go = Make(name, parent, typeof(RectTransform), typeof(Text));
@@ -129,7 +114,7 @@ namespace Example
             var handler = menu.AddComponent<MenuHandler>();
             var controls = Make<UIControls>("UIControls", canvas);
             controls.menu = menu;
-            WorldSet(controls, "menuHandler", handler);
+            Set(controls, "menuHandler", handler);
 
             handler.Map = WorldPanel("Map", menu.transform);
             handler.Stats = WorldPanel("Stats", menu.transform);
@@ -157,7 +142,7 @@ namespace Example
             var stats = handler.Stats.AddComponent<MenuStatistics>();
             foreach (string field in new[] { "okkies", "timetrial", "timetrial2", "timetrial3", "timetrial4" })
             {
-                WorldSet(stats, field, WorldText(field, handler.Stats.transform, ""));
+                Set(stats, field, WorldText(field, handler.Stats.transform, ""));
             }
 
             var settings = handler.Settings.AddComponent<SettingsManager>();
@@ -197,12 +182,12 @@ namespace Example
             var mini = Make("MiniMap", handler.Map.transform, typeof(RectTransform), typeof(MiniMapCameraController));
             ((RectTransform)mini.transform).sizeDelta = new Vector2(256f, 256f);
             var miniMap = mini.GetComponent<MiniMapCameraController>();
-            WorldSet(miniMap, "cameraBounds", new Rect(-50f, -50f, 100f, 100f));
-            WorldSet(miniMap, "cameraTransform", miniCamera.transform);
-            WorldSet(miniMap, "camera", miniCamera);
-            WorldSet(miniMap, "minZoom", 5f);
-            WorldSet(miniMap, "zoomSpeed", 100f);
-            WorldSet(miniMap, "panSpeed", 2f);
+            Set(miniMap, "cameraBounds", new Rect(-50f, -50f, 100f, 100f));
+            Set(miniMap, "cameraTransform", miniCamera.transform);
+            Set(miniMap, "camera", miniCamera);
+            Set(miniMap, "minZoom", 5f);
+            Set(miniMap, "zoomSpeed", 100f);
+            Set(miniMap, "panSpeed", 2f);
             var trigger = mini.GetComponent<EventTrigger>();
             WorldTrigger(trigger, EventTriggerType.BeginDrag, miniMap.OnDragStart);
             WorldTrigger(trigger, EventTriggerType.Drag, miniMap.OnMouseDrag);
@@ -288,51 +273,51 @@ namespace Example
             var movement = player.AddComponent<PlayerMovement>();
             movement.cameraYaw = yaw.transform;
             var animator = player.AddComponent<PlayerAnimator>();
-            WorldSet(animator, "mover", movement);
-            WorldSet(animator, "animator", human);
-            WorldSet(animator, "cameraYaw", yaw.transform);
-            WorldSet(animator, "modelTransform", human.transform);
+            Set(animator, "mover", movement);
+            Set(animator, "animator", human);
+            Set(animator, "cameraYaw", yaw.transform);
+            Set(animator, "modelTransform", human.transform);
             var look = player.AddComponent<CameraInputControl>();
-            WorldSet(look, "cameraYaw", yaw.transform);
-            WorldSet(look, "cameraPitch", pitch.transform);
+            Set(look, "cameraYaw", yaw.transform);
+            Set(look, "cameraPitch", pitch.transform);
             var zoom = player.AddComponent<CameraZoomControl>();
-            WorldSet(zoom, "cameraZoomLevels", WorldZoomLevels(anchors));
-            WorldSet(zoom, "hideInFirstPerson", new[] { human.gameObject });
+            Set(zoom, "cameraZoomLevels", WorldZoomLevels(anchors));
+            Set(zoom, "hideInFirstPerson", new[] { human.gameObject });
             zoom.zoomLevel = 1f;
             var drinks = player.AddComponent<PlayerDrinks>();
-            WorldSet(drinks, "animator", human);
-            WorldSet(drinks, "cameraTransform", pitch.transform);
-            WorldSet(drinks, "audioSource", audio);
+            Set(drinks, "animator", human);
+            Set(drinks, "cameraTransform", pitch.transform);
+            Set(drinks, "audioSource", audio);
             player.AddComponent<Respawn>().messages = new string[0];
             var setup = player.AddComponent<PlayerRemoteSetup>();
-            WorldSet(setup, "theAudioListener", listener);
-            WorldSet(setup, "aids2", new List<GameObject> { human.gameObject });
-            WorldSet(setup, "remotePlayerMarkerMaterial", WorldMaterial("RemoteMarker"));
+            Set(setup, "theAudioListener", listener);
+            Set(setup, "aids2", new List<GameObject> { human.gameObject });
+            Set(setup, "remotePlayerMarkerMaterial", WorldMaterial("RemoteMarker"));
             var look2 = player.AddComponent<PlayerCustomization>();
-            WorldSet(look2, "rootScaler", human.transform);
-            WorldSet(look2, "hairStyles", hairs);
-            WorldSet(look2, "hairRenderers", hairRenderers.ToArray());
-            WorldSet(look2, "facialHairStyles", beards);
-            WorldSet(look2, "blendShapedMesh", body);
-            WorldSet(look2, "shirtLogos", WorldIcons("Logo", 3));
-            WorldSet(look2, "pantsPatterns", WorldIcons("Pants", 3));
-            WorldSet(player.AddComponent<PlayerLabel>(), "label", label);
+            Set(look2, "rootScaler", human.transform);
+            Set(look2, "hairStyles", hairs);
+            Set(look2, "hairRenderers", hairRenderers.ToArray());
+            Set(look2, "facialHairStyles", beards);
+            Set(look2, "blendShapedMesh", body);
+            Set(look2, "shirtLogos", WorldIcons("Logo", 3));
+            Set(look2, "pantsPatterns", WorldIcons("Pants", 3));
+            Set(player.AddComponent<PlayerLabel>(), "label", label);
             var gta = player.AddComponent<PlayerGTA>();
-            WorldSet(gta, "parentConstraint", constraint);
-            WorldSet(gta, "cameraYaw", yaw.transform);
-            WorldSet(gta, "animator", human);
-            WorldSet(gta, "kutPhoton", kut);
-            WorldSet(gta, "characters", characters);
-            WorldSet(gta, "pc", look2);
+            Set(gta, "parentConstraint", constraint);
+            Set(gta, "cameraYaw", yaw.transform);
+            Set(gta, "animator", human);
+            Set(gta, "kutPhoton", kut);
+            Set(gta, "characters", characters);
+            Set(gta, "pc", look2);
             gta.carModels = new List<GameObject> { cart };
             gta.humanModel = human.gameObject;
             kut.mode = gta;
             var light = player.AddComponent<PlayerFlashlight>();
-            WorldSet(light, "lightSource", flashlight);
-            WorldSet(light, "photonView", view);
-            WorldSet(light, "playerGta", gta);
+            Set(light, "lightSource", flashlight);
+            Set(light, "photonView", view);
+            Set(light, "playerGta", gta);
             player.AddComponent<BodilyFunction>();
-            WorldSet(player.GetComponent<BodilyFunction>(), "audioSource", audio);
+            Set(player.GetComponent<BodilyFunction>(), "audioSource", audio);
             player.AddComponent<TalkingHeads>();
             var alive = player.AddComponent<TTStayinAlive>();
             alive.photonView = view;
@@ -362,10 +347,10 @@ namespace Example
             for (int i = 0; i < anchors.Length; i++)
             {
                 object state = Activator.CreateInstance(type);
-                WorldSet(state, "anchor", anchors[i]);
-                WorldSet(state, "fov", i == 0 ? 75f : 60f);
-                WorldSet(state, "mode", i == 0 ? CameraZoomControl.CameraMode.FirstPerson : CameraZoomControl.CameraMode.ThirdPerson);
-                WorldSet(state, "smoothTransition", true);
+                Set(state, "anchor", anchors[i]);
+                Set(state, "fov", i == 0 ? 75f : 60f);
+                Set(state, "mode", i == 0 ? CameraZoomControl.CameraMode.FirstPerson : CameraZoomControl.CameraMode.ThirdPerson);
+                Set(state, "smoothTransition", true);
                 states.SetValue(state, i);
             }
             return states;
@@ -421,22 +406,22 @@ namespace Example
             alive.snorren = new GameObject[0];
             alive.hairMaterials = new MeshRenderer[0];
             var look = tt.AddComponent<CameraInputControl>();
-            WorldSet(look, "photonViewOverride", view);
-            WorldSet(look, "cameraYaw", yaw.transform);
-            WorldSet(look, "cameraPitch", camera.transform);
-            WorldSet(tt.AddComponent<PlayerLabel>(), "label", label);
+            Set(look, "photonViewOverride", view);
+            Set(look, "cameraYaw", yaw.transform);
+            Set(look, "cameraPitch", camera.transform);
+            Set(tt.AddComponent<PlayerLabel>(), "label", label);
             var drinks = tt.AddComponent<PlayerDrinks>();
-            WorldSet(drinks, "animator", model);
-            WorldSet(drinks, "cameraTransform", camera.transform);
-            WorldSet(drinks, "audioSource", tt.AddComponent<AudioSource>());
-            WorldSet(drinks, "vomit", Make<ParticleSystem>("Vomit", tt.transform));
-            WorldSet(drinks, "propLocator", Make("PropLocator", model.transform).transform);
-            WorldSet(drinks, "slurpSounds", new[] { Clip("Slurp", 1f) });
+            Set(drinks, "animator", model);
+            Set(drinks, "cameraTransform", camera.transform);
+            Set(drinks, "audioSource", tt.AddComponent<AudioSource>());
+            Set(drinks, "vomit", Make<ParticleSystem>("Vomit", tt.transform));
+            Set(drinks, "propLocator", Make("PropLocator", model.transform).transform);
+            Set(drinks, "slurpSounds", new[] { Clip("Slurp", 1f) });
             tt.AddComponent<Respawn>().messages = new string[0];
             // Respawn asks PlayerGTA for the mode: the TT avatar keeps one that never drives.
             var gta = tt.AddComponent<PlayerGTA>();
-            WorldSet(gta, "animator", model);
-            WorldSet(gta, "characters", model.gameObject);
+            Set(gta, "animator", model);
+            Set(gta, "characters", model.gameObject);
             gta.carModels = new List<GameObject> { cart };
             gta.humanModel = model.gameObject;
             view.ObservedComponents = new List<Component> { alive };
