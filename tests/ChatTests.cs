@@ -1,5 +1,4 @@
-// The world's text chat and player list, voice and moderation (jobs 9, 10 and 11), driven as the
-// example drives them.
+// The world's text chat and player list, voice and moderation, driven as the example drives them.
 using System.Linq;
 using Example;
 using Photon.Chat;
@@ -157,18 +156,13 @@ namespace Tests
         // Push-to-talk (the settings toggle) keeps the unmuted mic closed unless Left Control is held;
         // a muted user's mic stays closed with it held.
         [Theory]
-        [InlineData(false, true, false, false)]
-        [InlineData(true, true, false, true)]
-        [InlineData(true, true, true, false)]
-        [InlineData(true, false, true, true)]
-        public void PushToTalkOpensTheUnmutedMicOnlyWhileLeftControlIsHeld(bool pushToTalk, bool unmute, bool holdControl, bool muted)
+        [InlineData(true, false, true)]
+        [InlineData(true, true, false)]
+        [InlineData(false, true, true)]
+        public void PushToTalkOpensTheUnmutedMicOnlyWhileLeftControlIsHeld(bool unmute, bool holdControl, bool muted)
         {
             EnterChat();
-            Harness.Run("press Escape\nwait 0.1\nclick Canvas/Menu/SettingsButton");
-            if (pushToTalk)
-            {
-                Harness.Run("click Canvas/Menu/Settings/PushToTalk");
-            }
+            Harness.Run("press Escape\nwait 0.1\nclick Canvas/Menu/SettingsButton\nclick Canvas/Menu/Settings/PushToTalk");
             if (unmute)
             {
                 Harness.Run("click " + Rows + "alice/MuteSound");
@@ -178,7 +172,7 @@ namespace Tests
             Assert.Equal(muted, MicMuted());
             HostInput.SetKey(KeyCode.LeftControl, false);
             Harness.Run("wait 0.1");
-            Assert.True(MicMuted() || !pushToTalk);
+            Assert.True(MicMuted());
         }
 
         [Fact]

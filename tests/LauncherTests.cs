@@ -1,5 +1,5 @@
-// Scene 0, the launcher: server settings, sign-in, the avatar window, joining a world (jobs 1 to 4)
-// and the UI toolkit's own window (job 26), driven as the example drives them.
+// Scene 0, the launcher: server settings, sign-in, the avatar window, joining a world and the UI
+// toolkit's own window, driven as the example drives them.
 using System.Linq;
 using Example;
 using Photon.Pun;

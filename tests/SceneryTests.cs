@@ -1,4 +1,5 @@
-// The scenery jobs (19 to 21, 23 to 25) run as the example runs them, and the rules they rest on.
+// Day and night, video streams, audio visualization, music and sound spots, the party speaker and
+// the moving scenery run as the example runs them, and the rules they rest on.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,5 @@
-// The world scene's jobs (5, 6, 12 to 15) run as the example runs them, and the rules they rest on.
+// Avatars, moving, announcements, menus and settings, the map and statistics run as the example
+// runs them, and the rules they rest on.
 using System;
 using Example;
 using StandIn;

@@ -39,7 +39,7 @@ namespace Example
         {
         }
 
-        // ---- day and night (job 19)
+        // ---- day and night
 
         static void SceneryDayNight()
         {
@@ -81,7 +81,7 @@ namespace Example
             Make<SceneryLightingView>("LightingView", null);
         }
 
-        // ---- video streams (job 20)
+        // ---- video streams
 
         static void SceneryStream()
         {
@@ -135,7 +135,7 @@ namespace Example
             return go;
         }
 
-        // ---- audio visualization (job 21)
+        // ---- audio visualization
 
         static void SceneryAudioViz()
         {
@@ -198,7 +198,7 @@ namespace Example
             return beat;
         }
 
-        // ---- music and sound spots (job 23)
+        // ---- music and sound spots
 
         static void SceneryMusicSpots()
         {
@@ -257,7 +257,7 @@ namespace Example
             return audio;
         }
 
-        // ---- the party speaker (job 24)
+        // ---- the party speaker
 
         static void SceneryPartySpeaker()
         {
@@ -278,7 +278,7 @@ namespace Example
             light.colors = new[] { Color.red, Color.green, Color.cyan, Color.magenta };
         }
 
-        // ---- moving scenery and props (job 25)
+        // ---- moving scenery and props
 
         static void SceneryProps()
         {

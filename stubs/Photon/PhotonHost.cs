@@ -42,18 +42,6 @@ namespace StandIn
             view.incoming.Add(values);
         }
 
-        // The view's owner calls an RPC that runs here (with the next tick); PhotonMessageInfo.Sender is the owner.
-        public static void RemoteRpc(PhotonView view, string method, params object[] args)
-        {
-            PhotonServer.Later(() =>
-            {
-                if (view != null)
-                {
-                    PhotonServer.InvokeRpc(view, method, args, view.Controller);
-                }
-            }, true);
-        }
-
         // The player leaves with the next tick: its objects are destroyed, then OnPlayerLeftRoom.
         public static void RemoteLeave(Player player)
         {
@@ -82,12 +70,6 @@ namespace StandIn
         public static void SetDisconnected(DisconnectCause cause)
         {
             PhotonServer.Disconnect(cause, true);
-        }
-
-        // The values an own view wrote at the last serialization tick (null before any).
-        public static object[] LastSent(PhotonView view)
-        {
-            return view.lastSent;
         }
 
         private static Room RequireRoom()

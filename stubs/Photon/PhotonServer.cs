@@ -340,7 +340,6 @@ namespace StandIn
                 view.viewId = (owner != null ? owner.ActorNumber : 0) * 1000 + ++Room.LastViewNr;
                 view.owner = owner;
                 view.incoming = null;
-                view.lastSent = null;
             }
             Room.Objects.Add(new KeyValuePair<GameObject, Player>(clone, owner));
             clone.SetActive(active);
@@ -362,7 +361,7 @@ namespace StandIn
             }
         }
 
-        // Own views write, then the values are kept; other views read what their owner sent since the last tick.
+        // Own views write; other views read what their owner sent since the last tick.
         private static void Serialize()
         {
             foreach (PhotonView view in Object.FindObjectsOfType<PhotonView>())
@@ -381,7 +380,6 @@ namespace StandIn
                     {
                         component.OnPhotonSerializeView(stream, info);
                     }
-                    view.lastSent = values.ToArray();
                 }
                 else if (view.incoming != null && view.incoming.Count > 0)
                 {

@@ -76,7 +76,6 @@ namespace Photon.Pun
         internal int viewId;
         internal Player owner;
         internal List<object[]> incoming;
-        internal object[] lastSent;
 
         public int ViewID
         {

@@ -84,10 +84,7 @@ namespace Photon.Realtime
 
     public class AppSettings
     {
-        public string AppIdRealtime { get; set; }
         public string AppIdChat { get; set; }
-        public string AppIdVoice { get; set; }
-        public string AppVersion { get; set; }
         public string FixedRegion { get; set; }
     }
 

@@ -86,14 +86,7 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
         }
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                Matrix4x4 local = Matrix4x4.TRS(localPositionField, localRotationField, localScaleField);
-                return parentField == null ? local : parentField.localToWorldMatrix * local;
-            }
-        }
+        public Matrix4x4 localToWorldMatrix { get; }
 
         public Vector3 TransformPoint(Vector3 point)
         {

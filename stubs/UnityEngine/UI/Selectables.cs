@@ -90,7 +90,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private float minValueValue = 0f;
         [SerializeField] private float maxValueValue = 1f;
-        [SerializeField] private bool wholeNumbersValue = false;
         [SerializeField] private float valueValue = 0f;
 
         public RectTransform fillRect;
@@ -110,28 +109,18 @@ namespace UnityEngine.UI
             set { maxValueValue = value; Set(valueValue); }
         }
 
-        public bool wholeNumbers
-        {
-            get { return wholeNumbersValue; }
-            set { wholeNumbersValue = value; Set(valueValue); }
-        }
-
         public virtual float value
         {
-            get { return wholeNumbersValue ? MathF.Round(valueValue) : valueValue; }
+            get { return valueValue; }
             set { Set(value); }
         }
 
-        // Clamped to the range (rounded with whole numbers); listeners hear only a real change.
+        // Clamped to the range; listeners hear only a real change.
         private void Set(float input)
         {
             float low = Math.Min(minValueValue, maxValueValue);
             float high = Math.Max(minValueValue, maxValueValue);
             float next = Math.Clamp(input, low, high);
-            if (wholeNumbersValue)
-            {
-                next = MathF.Round(next);
-            }
             if (next == valueValue)
             {
                 return;

@@ -96,12 +96,6 @@ namespace UnityEngine
             paused = true;
         }
 
-        public void UnPause()
-        {
-            Advance();
-            paused = false;
-        }
-
         private void OnEnable()
         {
             if (playOnAwake)

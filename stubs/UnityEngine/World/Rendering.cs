@@ -102,12 +102,9 @@ namespace UnityEngine
     public class MaterialPropertyBlock
     {
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        private readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-        public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { Color v; return colors.TryGetValue(name, out v) ? v : Color.clear; }
     }
 
     public class Renderer : Component
@@ -183,7 +180,6 @@ namespace UnityEngine
         private readonly Dictionary<int, float> blendShapeWeights = new Dictionary<int, float>();
 
         public void SetBlendShapeWeight(int index, float value) { blendShapeWeights[index] = value; }
-        public float GetBlendShapeWeight(int index) { float v; return blendShapeWeights.TryGetValue(index, out v) ? v : 0f; }
     }
 
     public class MeshFilter : Component
