@@ -204,7 +204,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ADisconnectReturnsToTheSignIn()
+        public void ADisconnectReturnsToASignInThatWorksAgain()
         {
             Harness.Start();
             SignIn("1001");
@@ -214,6 +214,8 @@ namespace Tests
             Harness.Expect("[screen] Canvas/Loading/Text: Disconnected");
             Assert.True(Harness.Shown("Canvas/SignIn"));
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+            SignIn("1001");
+            Assert.True(Harness.Shown("Canvas/ChooseWorld"));
         }
 
         [Fact]

@@ -110,9 +110,7 @@ namespace TorriRio {
 
 	        if (result == "0") { // Success!
                 Debug.Log("Data Received");
-                // The text is appended, not assigned, so calling this twice joins two tokens
-                // together.
-                apiToken += data;
+                apiToken = data;
                 loadingScreen.GetComponent<LoadingText>().SetLoadingScreen("API Token received", true, 25);
                 AuthenticateB();
                 return true;
