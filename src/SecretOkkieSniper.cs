@@ -228,10 +228,8 @@ public class SecretOkkieSniper : MonoBehaviour
                     targetTime = time;
                 }
 
-                if (Input.GetKeyDown(KeyCode.E) || Input.GetMouseButtonDown(0))
+                if ((Input.GetKeyDown(KeyCode.E) || Input.GetMouseButtonDown(0)) && hitObject.transform.GetChild( 0 ).gameObject.activeSelf)
                 {
-                    // Nothing stops the same collectible being picked again, since its collider
-                    // stays hit while child 1 is shown.
                     okkiesFound++;
                     OkkieFound();
 

@@ -164,7 +164,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OkkieIsMarkedCollectedAndStillCountedAfterARestart()
+        public void OkkieIsMarkedCollectedOnceAndStillCountedAfterARestart()
         {
             Harness.EnterWorld();
             LookAtOkkie();
@@ -172,6 +172,8 @@ namespace Tests
             Harness.Expect("Canvas/Announcement: You found Secret Golden Okkie 1 of 50!");
             Assert.Equal(1, PlayerPrefs.GetInt("1 - EWERK2022Okkie01"));
             Assert.True(Find("SecretOkkies/Okkie01/Found").activeSelf);
+            Harness.Run("press E\nwait 0.1");
+            Assert.Equal(1, SecretOkkieSniper.OkkiesFound());
 
             Harness.Start(true);
             WebStandIn.SignInUser = "1001";
