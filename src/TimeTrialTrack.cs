@@ -31,13 +31,13 @@ public class TimeTrialTrack : MonoBehaviour
         if(oldSeconds == 0 || seconds < oldSeconds)
         {
             TorriRio.Announcement.announcement =
-                "New Personal Best for '" + trialName + "' ! " + "\n" + TS.Minutes.ToString() + ":" + TS.Seconds.ToString("D2") + "." + TS.Milliseconds.ToString();
+                "New Personal Best for '" + trialName + "' ! " + "\n" + ((int)TS.TotalMinutes).ToString() + ":" + TS.Seconds.ToString("D2") + "." + TS.Milliseconds.ToString("D3");
             PlayerPrefs.SetFloat(trialName, seconds);
         }
         else
         {
             TorriRio.Announcement.announcement =
-                "Completed '" + trialName + "' in " + TS.Minutes.ToString() + ":" + TS.Seconds.ToString("D2") + "." + TS.Milliseconds.ToString() + "\n" + " Personal best: " + OldTS.Minutes.ToString() + ":" + OldTS.Seconds.ToString("D2") + "." + OldTS.Milliseconds.ToString();
+                "Completed '" + trialName + "' in " + ((int)TS.TotalMinutes).ToString() + ":" + TS.Seconds.ToString("D2") + "." + TS.Milliseconds.ToString("D3") + "\n" + " Personal best: " + ((int)OldTS.TotalMinutes).ToString() + ":" + OldTS.Seconds.ToString("D2") + "." + OldTS.Milliseconds.ToString("D3");
 
             if (PlayerPrefs.GetFloat(trialName, 9999.9f) == 9999.9f)
             {
@@ -76,7 +76,7 @@ public class TimeTrialTrack : MonoBehaviour
 
 
             TorriRio.Announcement.announcement =
-                "Checkpoint!" + "\n" + TS.Minutes.ToString() + ":" + TS.Seconds.ToString("D2") + "." + TS.Milliseconds.ToString();
+                "Checkpoint!" + "\n" + ((int)TS.TotalMinutes).ToString() + ":" + TS.Seconds.ToString("D2") + "." + TS.Milliseconds.ToString("D3");
         }
     }
 }

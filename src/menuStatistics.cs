@@ -17,13 +17,11 @@ public class MenuStatistics : MonoBehaviour
         okkies.text = "Okkies Found: " + SecretOkkieSniper.OkkiesFound() + "/" + SecretOkkieSniper.TotalOkkies();
 
         float time = PlayerPrefs.GetFloat("Time trial");
-        // Minutes exclude hours, so runs of an hour or more lose them.
         System.TimeSpan TStime = System.TimeSpan.FromSeconds(time);
         if (time > 0)
         {
-            // Milliseconds are not padded: 65.05 s shows as 1:05.50.
-            timetrial.text = "Dirt Track: " + TStime.Minutes + ":" + TStime.Seconds.ToString("D2") + "." +
-                             TStime.Milliseconds;
+            timetrial.text = "Dirt Track: " + (int)TStime.TotalMinutes + ":" + TStime.Seconds.ToString("D2") + "." +
+                             TStime.Milliseconds.ToString("D3");
         }
         else
         {
@@ -34,8 +32,8 @@ public class MenuStatistics : MonoBehaviour
         System.TimeSpan TStime2 = System.TimeSpan.FromSeconds(time2);
         if (time2 > 0)
         {
-            timetrial2.text = "TT Assen: " + TStime2.Minutes + ":" + TStime2.Seconds.ToString("D2") + "." +
-                              TStime2.Milliseconds;
+            timetrial2.text = "TT Assen: " + (int)TStime2.TotalMinutes + ":" + TStime2.Seconds.ToString("D2") + "." +
+                              TStime2.Milliseconds.ToString("D3");
         }
         else
         {
@@ -46,8 +44,8 @@ public class MenuStatistics : MonoBehaviour
         System.TimeSpan TStime3 = System.TimeSpan.FromSeconds(time3);
         if (time3 > 0)
         {
-            timetrial3.text = "Budleigh Rally: " + TStime3.Minutes + ":" + TStime3.Seconds.ToString("D2") + "." +
-                              TStime3.Milliseconds;
+            timetrial3.text = "Budleigh Rally: " + (int)TStime3.TotalMinutes + ":" + TStime3.Seconds.ToString("D2") + "." +
+                              TStime3.Milliseconds.ToString("D3");
         }
         else
         {
@@ -58,8 +56,8 @@ public class MenuStatistics : MonoBehaviour
         System.TimeSpan TStime4 = System.TimeSpan.FromSeconds(time4);
         if (time4 > 0)
         {
-            timetrial4.text = "Devon Derby: " + TStime4.Minutes + ":" + TStime4.Seconds.ToString("D2") + "." +
-                              TStime4.Milliseconds;
+            timetrial4.text = "Devon Derby: " + (int)TStime4.TotalMinutes + ":" + TStime4.Seconds.ToString("D2") + "." +
+                              TStime4.Milliseconds.ToString("D3");
         }
         else
         {

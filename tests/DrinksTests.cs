@@ -264,8 +264,9 @@ namespace Tests
             Harness.Expect("New Personal Best for 'Time trial' !");
             float best = PlayerPrefs.GetFloat("Time trial");
             Assert.InRange(best, 1f, 3f);
+            PlayerPrefs.SetFloat("Time trial", best = 0.05f);
             Harness.Run("press C\nhold LeftShift 1.1\nhold W 0.6\nwait 8");
-            Harness.Expect("Completed 'Time trial' in");
+            Harness.Expect("Personal best: 0:00.050");
             Assert.Equal(best, PlayerPrefs.GetFloat("Time trial"));
         }
 

@@ -154,10 +154,10 @@ namespace Tests
         public void StatisticsShowOkkiesAndBestTimes()
         {
             Harness.EnterWorld();
-            PlayerPrefs.SetFloat("Time trial", 65.05f);
+            PlayerPrefs.SetFloat("Time trial", 3725.05f);
             Harness.Run("press Escape\nclick Canvas/Menu/StatsButton");
             Harness.Expect("Canvas/Menu/Stats/okkies: Okkies Found: 0/");
-            Harness.Expect("Canvas/Menu/Stats/timetrial: Dirt Track: 1:05.50");
+            Harness.Expect("Canvas/Menu/Stats/timetrial: Dirt Track: 62:05.050");
             Harness.Expect("Canvas/Menu/Stats/timetrial2: TT Assen: no time set");
         }
 
