@@ -226,9 +226,7 @@ public class VehicleNitro : MonoBehaviour
             // Nitro beeping up cancellation when not boosting
             if (isBoosting == false && afterBurnerAudioSource.volume > 0)
             {
-                // This subtracts min(maxVolume, volume − deltaTime), which usually drops the
-                // volume to about deltaTime at once.
-                afterBurnerAudioSource.volume -= System.Math.Min(maxVolume, afterBurnerAudioSource.volume - Time.deltaTime);
+                afterBurnerAudioSource.volume = System.Math.Min(maxVolume, afterBurnerAudioSource.volume - Time.deltaTime);
             }
         }
 
@@ -277,9 +275,7 @@ public class VehicleNitro : MonoBehaviour
                 {
                     if (afterBurnerAudioSource.volume < 1)
                     {
-                        // Adds min(maxVolume, volume + 2·deltaTime), so the volume at least
-                        // doubles each step until it passes 1.
-                        afterBurnerAudioSource.volume += System.Math.Min(maxVolume,
+                        afterBurnerAudioSource.volume = System.Math.Min(maxVolume,
                             afterBurnerAudioSource.volume + Time.deltaTime * 2);
                     }
 

@@ -234,8 +234,10 @@ namespace Tests
             Assert.False(cart.GetComponent<VehicleNitro>().enabled);
             Harness.Run("press Escape\nhold W 0.5");
             Assert.Equal(0f, cart.GetComponent<Rigidbody>().velocity.z, 2);
+            PlayerPrefs.SetFloat("SettingsSFXSlider", 0.3f);
             Harness.Run("hold LeftShift 1.1\nhold W 1");
             Assert.True(cart.GetComponent<Rigidbody>().velocity.z > 30f);
+            Assert.InRange(cart.GetComponent<VehicleNitro>().afterBurnerAudioSource.volume, 0.25f, 0.3f);
             Assert.Equal(0.5f, Find("Cart(Clone)/Dashboard/NitroGauge").GetComponent<UnityEngine.UI.Slider>().value, 1);
             Harness.Run("wait 4");
             Harness.Expect("Canvas/Announcement: Mittwoch!");
