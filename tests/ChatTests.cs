@@ -193,7 +193,8 @@ namespace Tests
             Assert.Equal(0, PlayerPrefs.GetInt("SettingsPushToTalk"));
         }
 
-        // A rebuilt list (another player joins) keeps a player's text mute and voice mute.
+        // A rebuilt list (another player joins) keeps a player's text mute and voice mute; one click
+        // unmutes his lines again.
         [Fact]
         public void MutesOutliveTheListBeingRebuilt()
         {
@@ -208,6 +209,8 @@ namespace Tests
             Assert.False(VivoxVoiceManager.Instance.GetParticipant("3001", "carol").LocalMute);
             Harness.Run("remote say bob hidden\nremote say carol shown\nwait 0.2");
             Assert.Equal("carol: shown", ChatText());
+            Harness.Run("click " + Rows + "bob/Mute\nremote say bob back\nwait 0.2");
+            Assert.Equal("bob: hidden\ncarol: shown\nbob: back", ChatText());
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Photon.Chat
         // One "name: text" line per message. A line in the project's three-part form shows its name and
         // text and is left out when its user id is in mutedIds (other lines: sender and message, left
         // out when the sender is muted). This is the filtering the chat window relies on.
-        public string ToStringMessages(List<string> mutedIds = null)
+        public string ToStringMessages(HashSet<string> mutedIds = null)
         {
             List<string> lines = new List<string>();
             for (int i = 0; i < Messages.Count; i++)

@@ -84,7 +84,7 @@ namespace Second.Poo
 
         #region Public Properties
 
-        public static List<string> mutedPlayerIds = new List<string>();
+        public static HashSet<string> mutedPlayerIds = new HashSet<string>();
 
         public bool IsMuted
         {
