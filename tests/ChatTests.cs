@@ -194,9 +194,9 @@ namespace Tests
         }
 
         // A rebuilt list (another player joins) keeps a player's text mute and voice mute; one click
-        // unmutes his lines again.
+        // unmutes his lines again, and his row still shows him speaking.
         [Fact]
-        public void MutesOutliveTheListBeingRebuilt()
+        public void MutesAndSpeakingOutliveTheListBeingRebuilt()
         {
             EnterChat();
             Join("bob", "2001");
@@ -211,6 +211,8 @@ namespace Tests
             Assert.Equal("carol: shown", ChatText());
             Harness.Run("click " + Rows + "bob/Mute\nremote say bob back\nwait 0.2");
             Assert.Equal("bob: hidden\ncarol: shown\nbob: back", ChatText());
+            Harness.Run("remote speak bob on\nwait 0.2");
+            Assert.Equal("Speaking", GameObject.Find(Rows + "bob/MuteSound/Background").GetComponent<Image>().sprite.name);
         }
     }
 }

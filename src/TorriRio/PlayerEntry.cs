@@ -334,6 +334,7 @@ namespace TorriRio
                 if (thisParticipant != null)
                 {
                     thisParticipant.LocalMute = mutedMap[playerId];
+                    thisParticipant.PropertyChanged += PaticipantPropertyChanged;
                 }
             }
         }
