@@ -163,7 +163,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OkkieIsMarkedCollectedAndStillCountedAfterARestart()
+        public void OkkieIsMarkedCollectedOnceAndStillCountedAfterARestart()
         {
             Harness.EnterWorld();
             LookAtOkkie();
@@ -171,6 +171,8 @@ namespace Tests
             Harness.Expect("Canvas/Announcement: You found Secret Golden Okkie 1 of 50!");
             Assert.Equal(1, PlayerPrefs.GetInt("1 - EWERK2022Okkie01"));
             Assert.True(Find("SecretOkkies/Okkie01/Found").activeSelf);
+            Harness.Run("press E\nwait 0.1");
+            Assert.Equal(1, SecretOkkieSniper.OkkiesFound());
 
             Harness.Start(true);
             WebStandIn.SignInUser = "1001";
@@ -229,8 +231,10 @@ namespace Tests
             Assert.False(cart.GetComponent<VehicleNitro>().enabled);
             Harness.Run("press Escape\nhold W 0.5");
             Assert.Equal(0f, cart.GetComponent<Rigidbody>().velocity.z, 2);
+            PlayerPrefs.SetFloat("SettingsSFXSlider", 0.3f);
             Harness.Run("hold LeftShift 1.1\nhold W 1");
             Assert.True(cart.GetComponent<Rigidbody>().velocity.z > 30f);
+            Assert.InRange(cart.GetComponent<VehicleNitro>().afterBurnerAudioSource.volume, 0.25f, 0.3f);
             Assert.Equal(0.5f, Find("Cart(Clone)/Dashboard/NitroGauge").GetComponent<UnityEngine.UI.Slider>().value, 1);
             Harness.Run("wait 4");
             Harness.Expect("Canvas/Announcement: Mittwoch!");
@@ -260,8 +264,9 @@ namespace Tests
             Harness.Expect("New Personal Best for 'Time trial' !");
             float best = PlayerPrefs.GetFloat("Time trial");
             Assert.InRange(best, 1f, 3f);
+            PlayerPrefs.SetFloat("Time trial", best = 0.05f);
             Harness.Run("press C\nhold LeftShift 1.1\nhold W 0.6\nwait 8");
-            Harness.Expect("Completed 'Time trial' in");
+            Harness.Expect("Personal best: 0:00.050");
             Assert.Equal(best, PlayerPrefs.GetFloat("Time trial"));
         }
 
