@@ -217,6 +217,16 @@ namespace Tests
         }
 
         [Fact]
+        public void ADropInTheWorldReturnsToTheSignIn()
+        {
+            Harness.EnterWorld();
+            Harness.Run("remote drop");
+            Harness.Until(() => SceneManager.GetActiveScene().buildIndex == 0, 10f, "scene 0");
+            Harness.Run("wait 0.5");
+            Assert.True(Harness.Shown("Canvas/SignIn"));
+        }
+
+        [Fact]
         public void LeavingTheRoomReturnsToTheLauncher()
         {
             Harness.EnterWorld();

@@ -242,12 +242,18 @@ namespace StandIn
             }
             Later(() =>
             {
-                if (Room != null)
+                bool wasInRoom = Room != null;
+                if (wasInRoom)
                 {
                     Leave();
                 }
                 connecting = false;
                 Connected = false;
+                // As PUN: a disconnect while in a room calls OnLeftRoom before OnDisconnected.
+                if (wasInRoom)
+                {
+                    Callbacks(c => c.OnLeftRoom());
+                }
                 Callbacks(c => c.OnDisconnected(cause));
             }, host);
         }
