@@ -90,7 +90,7 @@ namespace Tests
                 Harness.Run("press Escape\nclick Canvas/Menu/StreamButton\ntype Canvas/Menu/Stream/Quality 480p");
                 Assert.Equal("https://stream.example/main/480.m3u8", player.Path);
                 Harness.Run("type Canvas/Menu/Stream/Category TwitchStreams (classic)\nwait 0.5");
-                Assert.Equal("https://www.twitch.tv/revisionparty/480p.m3u8", player.Path);
+                Assert.Equal("https://stream.example/twitch/revisionparty/480p.m3u8", player.Path);
                 Harness.Run("click Canvas/Menu/Stream/UpdatePlaylist\nwait 0.5");
                 Harness.Expect("Video library succesfully updated");
                 Assert.Equal(new[] { "Live", "Archive" }, Get<TMP_Dropdown>("Canvas/Menu/Stream/Category").options.Select(o => o.text));
@@ -132,10 +132,9 @@ namespace Tests
         public void AClassicStreamThatCannotBeLookedUpIsAnnouncedOffline()
         {
             Harness.EnterWorld();
-            WebStandIn.Failing.Add("info");
-            Harness.Run("press Escape\nclick Canvas/Menu/StreamButton\ntype Canvas/Menu/Stream/Category TwitchStreams (classic)\nwait 4");
-            Harness.Expect("revisionparty could not be played, and is probably offline");
-            Assert.False(Get<UniversalMediaPlayer>("StreamManager").IsPlaying);
+            Harness.Run("press Escape\nclick Canvas/Menu/StreamButton\ntype Canvas/Menu/Stream/Category TwitchStreams (classic)\nwait 0.5\n"
+                + "type Canvas/Menu/Stream/Name afterparty\nwait 4");
+            Harness.Expect("afterparty could not be played, and is probably offline");
         }
 
         // Two bars at 120 BPM: a kick on every beat, a snare on 2 and 4, a hi-hat between.

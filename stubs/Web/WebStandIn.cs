@@ -128,7 +128,7 @@ namespace StandIn
                     {
                         lock (gate)
                         {
-                            body = Answer(file, form);
+                            body = Answer(file, form, ref status);
                         }
                         if (body == null)
                         {
@@ -176,7 +176,7 @@ namespace StandIn
             return o.ToJsonString();
         }
 
-        static string Answer(string file, Dictionary<string, string> form)
+        static string Answer(string file, Dictionary<string, string> form, ref int status)
         {
             string value;
             switch (file)
@@ -252,12 +252,14 @@ namespace StandIn
                     return Reply(0, playlist.ToJsonString());
                 case "info":
                     string url = form.TryGetValue("url", out value) ? value : "";
-                    var formats = new JsonArray();
-                    foreach (JsonNode f in data["videoFormats"].AsArray())
+                    var formats = data["videoFormats"][url];
+                    if (formats == null)
                     {
-                        formats.Add(new JsonObject { ["format_id"] = (string)f, ["url"] = url + "/" + (string)f + ".m3u8" });
+                        // As the service answers for a video it cannot find (an offline channel too).
+                        status = 500;
+                        return new JsonObject { ["error"] = "ERROR: no video found at " + url }.ToJsonString();
                     }
-                    return new JsonObject { ["videos"] = new JsonArray(new JsonObject { ["formats"] = formats }) }.ToJsonString();
+                    return new JsonObject { ["videos"] = new JsonArray(new JsonObject { ["formats"] = formats.DeepClone() }) }.ToJsonString();
             }
             return null;
         }
