@@ -147,6 +147,15 @@ namespace Tests
             Assert.Equal(2, (int)saved["partyPants"]);
         }
 
+        [Fact]
+        public void DraggingOverTheAvatarTurnsIt()
+        {
+            Harness.Start();
+            SignIn("1001");
+            Harness.Run("drag AvatarModel/characterHitBox 960 540 959 540\ndrag Canvas 0 0 9 0");
+            Assert.Equal(50f, Program.Find("AvatarModel").transform.eulerAngles.y, 1);
+        }
+
         [Theory]
         [InlineData("Alicia", "Alicia")]
         [InlineData("", "alice")]

@@ -302,16 +302,5 @@ namespace Tests
             EngineHost.Frame();
             Assert.False(Program.Find("Alpacas").activeSelf || Program.Find("HUD/AlpacaButton").activeSelf);
         }
-
-        [Fact]
-        public void DraggingOnTheTurntableTurnsTheCharacter()
-        {
-            Harness.EnterWorld();
-            Transform camera = Camera.main.transform;
-            Program.Find("AvatarTurntable/characterHitBox").transform.position = camera.position + camera.forward;
-            string centre = Screen.width / 2 + " " + Screen.height / 2;
-            Harness.Run("drag AvatarTurntable/characterHitBox " + centre + " " + (Screen.width / 2 - 1) + " " + Screen.height / 2 + "\ndrag HUD 0 0 9 0");
-            Assert.Equal(50f, Program.Find("AvatarTurntable/Character").transform.eulerAngles.y, 1);
-        }
     }
 }

@@ -133,7 +133,8 @@ namespace Example
         }
 
         /// <summary>The avatar model beside the window (body with skin, shirt and pants materials, hair
-        /// and facial hair styles, name label) and the window's inspector values.</summary>
+        /// and facial hair styles, name label) and the window's inspector values; the window turns
+        /// the model on a drag over its hit box.</summary>
         static void LauncherAvatar(PlayerCustomizationWidget window)
         {
             Transform model = Make("AvatarModel", null).transform;
@@ -153,6 +154,15 @@ namespace Example
             Set(window, "playerLabel", Make<TextMeshPro>("Label", model));
             Set(window, "rootScaler", scaler);
             Set(window, "blendShapedMesh", body);
+
+            // The main camera looks at the model; a drag over its hit box turns it.
+            var camera = Make<Camera>("MainCamera", null);
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0f, 1f, -3f);
+            var hitBox = Make<BoxCollider>("characterHitBox", model);
+            hitBox.center = new Vector3(0f, 1f, 0f);
+            hitBox.size = new Vector3(1f, 2f, 1f);
+            window.gameObject.AddComponent<CharacterCustomizationRotate>().character = model.gameObject;
         }
 
         /// <summary>One hidden object per style name (null keeps a "none" slot).</summary>

@@ -322,10 +322,6 @@ namespace Example
             var moon = SceneryAt(Make<BoxCollider>("MoonSurface", null).gameObject, new Vector3(0f, 99.5f, 300f));
             moon.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
 
-            var turntable = SceneryAt(Make<CharacterCustomizationRotate>("AvatarTurntable", null).gameObject, new Vector3(-20f, 0f, -20f));
-            turntable.GetComponent<CharacterCustomizationRotate>().character = Make("Character", turntable.transform);
-            SceneryAt(Make<BoxCollider>("characterHitBox", turntable.transform).gameObject, new Vector3(-20f, 1f, -20f));
-
             // The HUD: FPS counter, alpaca button, icon checkbox and an animated button; the
             // background is made last and moved to the back by forceObjectOrder.
             var hud = Make("HUD", null, typeof(RectTransform));
