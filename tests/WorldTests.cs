@@ -32,6 +32,10 @@ namespace Tests
         {
             Harness.EnterWorld();
             Assert.True(Player.transform.Find("Characters/Human/Hair2").gameObject.activeSelf);
+            // The hair keeps the user's colour (grey, times 1.5), none hidden.
+            MeshRenderer hair = Player.transform.Find("Characters/Human/Hair0").GetComponent<MeshRenderer>();
+            Assert.True(hair.enabled);
+            Assert.Equal(new Color(0.75f, 0.75f, 0.75f, 1.5f), hair.material.color);
             Harness.Run("remote join Bob 2001\nwait 1\nremote move Bob 5 0 -3 male\nwait 0.5");
             GameObject bob = Remote.Avatar("Bob");
             Harness.Expect("Player(Clone)/Characters/Label: Bob");

@@ -323,7 +323,8 @@ namespace Example
             alive.photonView = view;
             alive.animator = human;
             alive.snorren = new GameObject[0];
-            alive.hairMaterials = hairRenderers.ToArray();
+            // The hair is PlayerCustomization's: TTStayinAlive rolls no colour over it.
+            alive.hairMaterials = new MeshRenderer[0];
             var ttCamera = player.AddComponent<TTCameraLogic>();
             ttCamera.cameraTransform = pitch.transform;
             ttCamera.modelTransforms = new[] { female.transform, male.transform };
