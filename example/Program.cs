@@ -157,7 +157,8 @@ namespace Example
             return string.Join(" ", words, from, words.Length - from);
         }
 
-        /// <summary>An object by its path from the scene root, inactive ones included.</summary>
+        /// <summary>An object by its path from the scene root, inactive ones included; a step NAME#N
+        /// is the Nth (from 1) of the children of one parent named NAME.</summary>
         public static GameObject Find(string path)
         {
             GameObject found = GameObject.Find(path);
@@ -167,7 +168,7 @@ namespace Example
             }
             foreach (Transform t in Resources.FindObjectsOfTypeAll<Transform>())
             {
-                if (PathOf(t) == path.TrimStart('/') && t.gameObject.scene.name != null)
+                if (At(t, path.TrimStart('/')) && t.gameObject.scene.name != null)
                 {
                     return t.gameObject;
                 }
@@ -175,9 +176,29 @@ namespace Example
             throw new ArgumentException("no object at " + path);
         }
 
-        public static string PathOf(Transform t)
+        static bool At(Transform t, string path)
         {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+            int cut = path.LastIndexOf('/');
+            string[] step = path.Substring(cut + 1).Split('#');
+            if (t.name != step[0] || (step.Length > 1 && Nth(t) != int.Parse(step[1])))
+            {
+                return false;
+            }
+            return cut < 0 ? t.parent == null : t.parent != null && At(t.parent, path.Substring(0, cut));
+        }
+
+        /// <summary>Which of its parent's children of its name the object is, from 1.</summary>
+        static int Nth(Transform t)
+        {
+            int n = 1;
+            for (int i = 0; i < t.GetSiblingIndex(); i++)
+            {
+                if (t.parent.GetChild(i).name == t.name)
+                {
+                    n++;
+                }
+            }
+            return n;
         }
     }
 }

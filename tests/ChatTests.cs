@@ -143,13 +143,13 @@ namespace Tests
         public void TheChannelTogglesSwitchChannelsThatKeepTheirOwnLines()
         {
             EnterChat();
-            Harness.Run("press Tab\ntype " + Input + " in global\nwait 0.2");
+            const string Toggles = "Canvas/Chat/ChatPanel/ChatTab/Channels/ChannelToggle(Clone)";
+            Harness.Run("press Tab\ntype " + Input + " in global\nwait 0.2\nclick " + Toggles + "#2");
             ChannelSelector party = Object.FindObjectsOfType<ChannelSelector>().Single(c => c.Channel == "Party");
-            UIHost.Click(party.gameObject);
             Harness.Run("type " + Input + " in party\nwait 0.2");
             Assert.Equal("Alice: in party", ChatText());
             Assert.True(party.GetComponent<Toggle>().isOn);
-            UIHost.Click(Object.FindObjectsOfType<ChannelSelector>().Single(c => c.Channel == "Global").gameObject);
+            Harness.Run("click " + Toggles + "#1");
             Assert.Equal("Alice: in global", ChatText());
             Assert.False(party.GetComponent<Toggle>().isOn);
         }
