@@ -147,6 +147,15 @@ namespace Tests
             Assert.Equal(2, (int)saved["partyPants"]);
         }
 
+        [Fact]
+        public void DraggingOverTheAvatarTurnsIt()
+        {
+            Harness.Start();
+            SignIn("1001");
+            Harness.Run("drag AvatarModel/characterHitBox 960 540 959 540\ndrag Canvas 0 0 9 0");
+            Assert.Equal(50f, Program.Find("AvatarModel").transform.eulerAngles.y, 1);
+        }
+
         [Theory]
         [InlineData("Alicia", "Alicia")]
         [InlineData("", "alice")]
@@ -216,6 +225,16 @@ namespace Tests
             Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
             SignIn("1001");
             Assert.True(Harness.Shown("Canvas/ChooseWorld"));
+        }
+
+        [Fact]
+        public void ADropInTheWorldReturnsToTheSignIn()
+        {
+            Harness.EnterWorld();
+            Harness.Run("remote drop");
+            Harness.Until(() => SceneManager.GetActiveScene().buildIndex == 0, 10f, "scene 0");
+            Harness.Run("wait 0.5");
+            Assert.True(Harness.Shown("Canvas/SignIn"));
         }
 
         [Fact]

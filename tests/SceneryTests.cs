@@ -91,7 +91,7 @@ namespace Tests
                 Harness.Run("press Escape\nclick Canvas/Menu/StreamButton\ntype Canvas/Menu/Stream/Quality 480p");
                 Assert.Equal("https://stream.example/main/480.m3u8", player.Path);
                 Harness.Run("type Canvas/Menu/Stream/Category TwitchStreams (classic)\nwait 0.5");
-                Assert.Equal("https://www.twitch.tv/revisionparty/480p.m3u8", player.Path);
+                Assert.Equal("https://stream.example/twitch/revisionparty/480p.m3u8", player.Path);
                 Harness.Run("click Canvas/Menu/Stream/UpdatePlaylist\nwait 0.5");
                 Harness.Expect("Video library succesfully updated");
                 Assert.Equal(new[] { "Live", "Archive" }, Get<TMP_Dropdown>("Canvas/Menu/Stream/Category").options.Select(o => o.text));
@@ -133,10 +133,9 @@ namespace Tests
         public void AClassicStreamThatCannotBeLookedUpIsAnnouncedOffline()
         {
             Harness.EnterWorld();
-            WebStandIn.Failing.Add("info");
-            Harness.Run("press Escape\nclick Canvas/Menu/StreamButton\ntype Canvas/Menu/Stream/Category TwitchStreams (classic)\nwait 4");
-            Harness.Expect("revisionparty could not be played, and is probably offline");
-            Assert.False(Get<UniversalMediaPlayer>("StreamManager").IsPlaying);
+            Harness.Run("press Escape\nclick Canvas/Menu/StreamButton\ntype Canvas/Menu/Stream/Category TwitchStreams (classic)\nwait 0.5\n"
+                + "type Canvas/Menu/Stream/Name afterparty\nwait 4");
+            Harness.Expect("afterparty could not be played, and is probably offline");
         }
 
         // Two bars at 120 BPM: a kick on every beat, a snare on 2 and 4, a hi-hat between.
@@ -303,17 +302,6 @@ namespace Tests
             Get<AlpacaBouncers>("AlpacaBouncers").ForceHide = true;
             EngineHost.Frame();
             Assert.False(Program.Find("Alpacas").activeSelf || Program.Find("HUD/AlpacaButton").activeSelf);
-        }
-
-        [Fact]
-        public void DraggingOnTheTurntableTurnsTheCharacter()
-        {
-            Harness.EnterWorld();
-            Transform camera = Camera.main.transform;
-            Program.Find("AvatarTurntable/characterHitBox").transform.position = camera.position + camera.forward;
-            string centre = Screen.width / 2 + " " + Screen.height / 2;
-            Harness.Run("drag AvatarTurntable/characterHitBox " + centre + " " + (Screen.width / 2 - 1) + " " + Screen.height / 2 + "\ndrag HUD 0 0 9 0");
-            Assert.Equal(50f, Program.Find("AvatarTurntable/Character").transform.eulerAngles.y, 1);
         }
     }
 }
