@@ -93,6 +93,18 @@ namespace Tests
             Assert.True(VivoxVoiceManager.Instance.GetParticipant("2001", "bob").LocalMute);
         }
 
+        // A player who speaks before his avatar has arrived gets the speaking icon on his row.
+        [Fact]
+        public void APlayerWithoutAnAvatarYetShowsSpeaking()
+        {
+            EnterChat();
+            VoiceHost.AddParticipant(PhotonHost.RemoteJoin("bob", "2001").UserId, "bob");
+            Harness.Run("wait 0.5");
+            VoiceHost.SetSpeaking("2001", true);
+            Harness.Run("wait 0.2");
+            Assert.Equal("Speaking", GameObject.Find(Rows + "bob/MuteSound/Background").GetComponent<Image>().sprite.name);
+        }
+
         [Fact]
         public void TheModSendsEachRpcAndEveryClientActsOnIt()
         {

@@ -273,7 +273,10 @@ namespace TorriRio
             {
                 if (!this.isThisPlayer)
                 {
-                    PlayerRemoteSetup.instances[playerId].GetComponent<TalkingHeads>().isTalking = true;
+                    if (PlayerRemoteSetup.instances.TryGetValue(playerId, out GameObject pri) && pri != null)
+                    {
+                        pri.GetComponent<TalkingHeads>().isTalking = true;
+                    }
                 }
                 else
                 {
