@@ -213,6 +213,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AMinimalVersionWithThreePartsLetsANewerClientIn()
+        {
+            Harness.Start();
+            WebStandIn.MinimalVersion = "0.9.1";
+            Program.Start();
+            SignIn("1001");
+            Harness.Run("click Canvas/ChooseWorld/EWERK");
+            Harness.Until(() => PhotonNetwork.InRoom, 5f, "a room");
+        }
+
+        [Fact]
         public void ADisconnectReturnsToASignInThatWorksAgain()
         {
             Harness.Start();

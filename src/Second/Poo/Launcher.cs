@@ -139,9 +139,9 @@ namespace Second.Poo
                 }
                 else
                 {
-                    // Both versions are parsed with the invariant culture, so "1.5" means 1.5 on
-                    // any system locale. A client below the minimum never connects.
-                    if (float.Parse(PhotonNetwork.GameVersion, CultureInfo.InvariantCulture) < float.Parse(PlayerPrefs.GetString("minimalVersion"), CultureInfo.InvariantCulture))
+                    // Versions are compared part by part, so 1.10 is above 1.9; without a minimal
+                    // version there is nothing to check. A client below the minimum never connects.
+                    if (Version.TryParse(PlayerPrefs.GetString("minimalVersion"), out Version minimalVersion) && Version.Parse(PhotonNetwork.GameVersion) < minimalVersion)
                     {
                         Debug.LogWarning("Client Version: " + PhotonNetwork.GameVersion + "  Current Version: " + PlayerPrefs.GetString("minimalVersion"));
                         gameObject.GetComponent<LoginUIScript>().SetNotification("Download the new version at www.client-download.example");
