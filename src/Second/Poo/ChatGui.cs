@@ -260,10 +260,10 @@ namespace Second.Poo
 
         private void OnParticipantAdded(string username, ChannelId channel, IParticipant participant)
         {
-            if (participant.IsSelf)
+            if (participant.IsSelf && !IsInitialized)
             {
-                // Photon Chat connects only after this client appears in a voice channel. Until
-                // then IsInitialized stays false and Update does nothing.
+                // Photon Chat connects once, when this client first appears in a voice channel.
+                // Until then IsInitialized stays false and Update does nothing.
                 DoPhononChat();
             }        
         }
@@ -741,8 +741,9 @@ namespace Second.Poo
                 ScrollPanel.GetComponent<CanvasGroup>().alpha = end;
             }
 
-            // The panel is hidden only after fading to 0, so the fade-out stays visible.
-            if (!enable)
+            // The panel is hidden only after fading to 0, so the fade-out stays visible, and not
+            // when the chat was opened again meanwhile.
+            if (!enable && !ChatModeEnabled)
             {
                 ChatPanel.gameObject.SetActive(false);
             }
