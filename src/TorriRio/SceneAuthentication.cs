@@ -43,8 +43,6 @@ namespace TorriRio {
         /// </summary>
         public void AuthenticateB(){
             loadingScreen.GetComponent<LoadingText>().SetLoadingScreen("Checking API Token", true, 30);
-            // The URL is built with the token as it stands, even if the token request failed and
-            // apiToken is still empty.
             Application.OpenURL("https://www.api-host.example/api/auth.php?token=" + apiToken);
             StartCoroutine(WebAPI.CheckToken(currentTime, apiToken, OnCheckTokenOk, OnCheckTokenBad));
         }
@@ -117,14 +115,11 @@ namespace TorriRio {
             }
 
             Debug.LogError(result + " : " + data);
-            // Even on failure the flow carries on to the browser step.
-            AuthenticateB();
             return false;
         }
 
         private void OnRequestTokenBad() {
             GetComponent<LoginUIScript>().SetNotification("Connection Error, check your internet");
-            AuthenticateB();
         }
 
         private void OnCheckTokenBad() {
