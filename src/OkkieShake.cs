@@ -6,6 +6,7 @@ using Random = UnityEngine.Random;
 public class OkkieShake : MonoBehaviour
 {
     [SerializeField] private Okkie okkie;
+    private bool shaking;
     
     /// <summary>
     /// Moves the camera randomly on x and y within ±magnitude, keeping z, then restores the saved
@@ -13,6 +14,7 @@ public class OkkieShake : MonoBehaviour
     /// </summary>
     private IEnumerator Bzzzzzzt(float duration, float magnitude)
     {
+        shaking = true;
         Vector3 originalPos = Camera.main.transform.localPosition;
 
         float elapsed = 0.0f;
@@ -26,12 +28,13 @@ public class OkkieShake : MonoBehaviour
         }
         
         Camera.main.transform.localPosition = originalPos;
+        shaking = false;
     }
     
     void Update()
     {
-        // While markTime is positive, a new coroutine starts every frame, so shakes overlap.
-        if (okkie.markTime > 0f)
+        // While markTime is positive, a new shake starts as soon as the last one has ended.
+        if (okkie.markTime > 0f && !shaking)
         {
             StartCoroutine(Bzzzzzzt(0.15f,0.4f));
         }

@@ -185,6 +185,19 @@ namespace Tests
             Assert.False(Find("SecretOkkies/Okkie01/Golden").activeSelf);
         }
 
+        [Fact]
+        public void OkkieShakeEndsWithTheCameraWhereItWas()
+        {
+            Harness.EnterWorld();
+            Okkie okkie = Find("SecretOkkies/Okkie01/Golden").GetComponent<Okkie>();
+            Harness.Run("axis Horizontal -1 0.67");
+            Vector3 eye = Camera.main.transform.position;
+            Harness.Until(() => okkie.markTime > 0f, 5f, "the okkie marked");
+            // In the menu the camera is left where the shake puts it back.
+            Harness.Run("press Escape\nwait 2");
+            Assert.True(Vector3.Distance(eye, Camera.main.transform.position) < 0.05f, "camera at " + Camera.main.transform.position);
+        }
+
         [Theory]
         [InlineData(2, "Okkie 3 of 50, Unlocked a golf cart!")]
         [InlineData(19, "Okkie 20 of 50, Unlocked (almost) unlimited jumps!!!")]
