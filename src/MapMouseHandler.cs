@@ -70,8 +70,8 @@ public class MapMouseHandler : MonoBehaviour
     {
         if (Zoom.transform.localScale.x < zoomLimitOut)
         {
-            // Each step changes the scale by zoomStepSize times the current scale: 1.0 doubles it,
-            // and ZoomOut at 1.0 drops it to zero.
+            // Each step multiplies the scale by 1 + zoomStepSize: 1.0 doubles it, and ZoomOut at
+            // 1.0 halves it again.
             float newScale =  zoomStepSize * Zoom.transform.localScale.x;
             Zoom.transform.localScale += new Vector3(newScale, newScale, 0.0f);
         }
@@ -81,7 +81,7 @@ public class MapMouseHandler : MonoBehaviour
     {
         if (Zoom.transform.localScale.x > zoomLimitIn)
         {
-            float newScale = zoomStepSize * Zoom.transform.localScale.x;
+            float newScale = zoomStepSize * Zoom.transform.localScale.x / (1f + zoomStepSize);
             Zoom.transform.localScale -= new Vector3(newScale, newScale, 0.0f);
         }
     }

@@ -144,7 +144,9 @@ namespace Tests
             Harness.Run("click Canvas/Menu/Map/ZoomInButton");
             Assert.Equal(5f, zoom.localScale.x);
             Harness.Run("click Canvas/Menu/Map/ZoomOutButton");
-            Assert.Equal(2.5f, zoom.localScale.x);
+            Assert.Equal(10f / 3f, zoom.localScale.x, 3);
+            Harness.Run("click Canvas/Menu/Map/ZoomInButton");
+            Assert.Equal(5f, zoom.localScale.x, 3);
             Transform miniCamera = Find("MiniMapRig/MiniMapCamera").transform;
             Near(new Vector3(20f, 100f, 20f), miniCamera.position);
             Harness.Run("click Canvas/Menu/Map/MiniMap/ZoomInButton");
