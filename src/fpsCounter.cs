@@ -30,10 +30,7 @@ public class fpsCounter : MonoBehaviour {
             
             // Reset
 			frameCount = 0;
-			// Subtracting one interval instead of zeroing keeps the overshoot, so frame time is
-			// not lost between samples. At updateRate 10, dt 0.13 leaves 0.03 toward the next
-			// sample.
-			dt -= 1.0f / updateRate;
+			dt = 0.0f;
 		}
 		
         // Display text label

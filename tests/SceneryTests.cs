@@ -303,5 +303,16 @@ namespace Tests
             EngineHost.Frame();
             Assert.False(Program.Find("Alpacas").activeSelf || Program.Find("HUD/AlpacaButton").activeSelf);
         }
+
+        [Fact]
+        public void FpsCounterShowsASteadyFrameRate()
+        {
+            Harness.EnterWorld();
+            for (int i = 0; i < 30; i++)
+            {
+                EngineHost.Frame(0.03f);
+            }
+            Assert.Equal("33 FPS", Get<TextMeshProUGUI>("HUD/FPS").text);
+        }
     }
 }
