@@ -245,9 +245,9 @@ public class VideoPlaylistManager : MonoBehaviour
                 } else {
                     JSONNode requestData = JSON.Parse(www.downloadHandler.text);
 
-                    if (requestData == null)
+                    if (requestData == null || requestData["videos"][0]["formats"][0] == null)
                     {
-                        Debug.LogError("requestData was null");
+                        Debug.LogError("requestData was null or held no formats");
                     } else {
                         // Reads at most 50 formats of the first video, stopping at the first
                         // missing index.
@@ -287,7 +287,7 @@ public class VideoPlaylistManager : MonoBehaviour
             i++;
         }
 
-        // Reached only after every attempt fails, whether from a network error or unparsable data.
+        // Reached only after every attempt fails, from a network error, unparsable data or no formats.
         Announcement.announcement = username + " could not be played, and is probably offline";
 
     }

@@ -138,6 +138,23 @@ namespace Tests
             Harness.Expect("afterparty could not be played, and is probably offline");
         }
 
+        [Fact]
+        public void AClassicStreamWithoutFormatsIsAnnouncedOffline()
+        {
+            File.WriteAllText(SavedPlaylist, "{\"MetaData\":{\"DefaultCategory\":\"TwitchStreams (classic)\",\"DefaultName\":\"quiet\",\"QualityList\":[],\"hash\":\"server-2\"},"
+                + "\"TwitchStreams (classic)\":{\"quiet\":{}}}");
+            try
+            {
+                Harness.EnterWorld();
+                Harness.Run("wait 4");
+                Harness.Expect("quiet could not be played, and is probably offline");
+            }
+            finally
+            {
+                File.Delete(SavedPlaylist);
+            }
+        }
+
         // Two bars at 120 BPM: a kick on every beat, a snare on 2 and 4, a hi-hat between.
         static string BeatWav()
         {
