@@ -43,6 +43,7 @@ public class VideoPlaylistManager : MonoBehaviour
     private bool fullScreenIsOn;
 
     private Dictionary<string, string> classicStreams = new Dictionary<string, string>();
+    private Coroutine classicLookup;
 
 
 
@@ -171,6 +172,7 @@ public class VideoPlaylistManager : MonoBehaviour
     public void UpdateQualityDropdown()
     {
         MediaPlayer.Stop();
+        if (classicLookup != null) { StopCoroutine(classicLookup); }
 
         qualityDropDown.interactable = false;
 
@@ -182,7 +184,7 @@ public class VideoPlaylistManager : MonoBehaviour
         if (category == "TwitchStreams (classic)")
         {
 
-            StartCoroutine(GetTwitchStreamsClassic(video_name));
+            classicLookup = StartCoroutine(GetTwitchStreamsClassic(video_name));
             return;
         }
 
@@ -347,7 +349,8 @@ public class VideoPlaylistManager : MonoBehaviour
     {
         if (categoryDropDown.options[categoryDropDown.value].text == "TwitchStreams (classic)")
         {
-            StartCoroutine(GetTwitchStreamsClassic(nameDropDown.options[nameDropDown.value].text));
+            if (classicLookup != null) { StopCoroutine(classicLookup); }
+            classicLookup = StartCoroutine(GetTwitchStreamsClassic(nameDropDown.options[nameDropDown.value].text));
         } else {
             PlaySetVideo();
         }

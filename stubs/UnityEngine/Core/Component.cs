@@ -93,5 +93,10 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.stopped = true;
+        }
+
     }
 }
