@@ -408,6 +408,7 @@ public class VideoPlaylistManager : MonoBehaviour
                 Debug.LogError("Could not retrieve stream data" + (string)request["data"]);
             }
         }
+        www.Dispose();
     }
 
     JSONNode GetMetaData()
