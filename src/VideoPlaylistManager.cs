@@ -43,6 +43,7 @@ public class VideoPlaylistManager : MonoBehaviour
     private bool fullScreenIsOn;
 
     private Dictionary<string, string> classicStreams = new Dictionary<string, string>();
+    private Coroutine classicLookup;
 
 
 
@@ -171,6 +172,7 @@ public class VideoPlaylistManager : MonoBehaviour
     public void UpdateQualityDropdown()
     {
         MediaPlayer.Stop();
+        if (classicLookup != null) { StopCoroutine(classicLookup); }
 
         qualityDropDown.interactable = false;
 
@@ -182,7 +184,7 @@ public class VideoPlaylistManager : MonoBehaviour
         if (category == "TwitchStreams (classic)")
         {
 
-            StartCoroutine(GetTwitchStreamsClassic(video_name));
+            classicLookup = StartCoroutine(GetTwitchStreamsClassic(video_name));
             return;
         }
 
@@ -245,9 +247,9 @@ public class VideoPlaylistManager : MonoBehaviour
                 } else {
                     JSONNode requestData = JSON.Parse(www.downloadHandler.text);
 
-                    if (requestData == null)
+                    if (requestData == null || requestData["videos"][0]["formats"][0] == null)
                     {
-                        Debug.LogError("requestData was null");
+                        Debug.LogError("requestData was null or held no formats");
                     } else {
                         // Reads at most 50 formats of the first video, stopping at the first
                         // missing index.
@@ -287,7 +289,7 @@ public class VideoPlaylistManager : MonoBehaviour
             i++;
         }
 
-        // Reached only after every attempt fails, whether from a network error or unparsable data.
+        // Reached only after every attempt fails, from a network error, unparsable data or no formats.
         Announcement.announcement = username + " could not be played, and is probably offline";
 
     }
@@ -347,7 +349,8 @@ public class VideoPlaylistManager : MonoBehaviour
     {
         if (categoryDropDown.options[categoryDropDown.value].text == "TwitchStreams (classic)")
         {
-            StartCoroutine(GetTwitchStreamsClassic(nameDropDown.options[nameDropDown.value].text));
+            if (classicLookup != null) { StopCoroutine(classicLookup); }
+            classicLookup = StartCoroutine(GetTwitchStreamsClassic(nameDropDown.options[nameDropDown.value].text));
         } else {
             PlaySetVideo();
         }
@@ -405,6 +408,7 @@ public class VideoPlaylistManager : MonoBehaviour
                 Debug.LogError("Could not retrieve stream data" + (string)request["data"]);
             }
         }
+        www.Dispose();
     }
 
     JSONNode GetMetaData()
