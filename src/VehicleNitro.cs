@@ -31,6 +31,7 @@ public class VehicleNitro : MonoBehaviour
     [SerializeField] private Image gaugeImageFade0;
     [SerializeField] private Image gaugeImageFade1;
     private float gaugeFade;
+    private bool recharging;
 
     // Telemetry
     public bool isBoosting;
@@ -95,6 +96,7 @@ public class VehicleNitro : MonoBehaviour
 
             secondsOfFuel = vehicleProperties.secondsOfNitro;
             secondsTillFullCharge = vehicleProperties.chargingTime;
+            maxVelocity = vehicleProperties.maxVelocity;
             if (vehicleProperties.isContinuousBoosting)
                 isBoosting = true;
             if (vehicleProperties.hasInfiniteFuel)
@@ -240,9 +242,10 @@ public class VehicleNitro : MonoBehaviour
         // Run key not held: recharge
         if (infiniteFuel_IF_statement == false)
         {
-            // Random message
+            // Random message once the recharge starts
             int roll = (int) Random.Range(0, nitropuns.Length);
-            Announcement.announcement = nitropuns[roll];
+            if (!recharging)
+                Announcement.announcement = nitropuns[roll];
             
             // Beeping downs after boosting
             if (afterBurnerAudioSource.volume > 0)
@@ -291,6 +294,7 @@ public class VehicleNitro : MonoBehaviour
             }
         }
 
+        recharging = !infiniteFuel_IF_statement;
         UpdateGauge();
     }
 }

@@ -232,14 +232,34 @@ namespace Tests
             Harness.Run("press Escape\nhold W 0.5");
             Assert.Equal(0f, cart.GetComponent<Rigidbody>().velocity.z, 2);
             PlayerPrefs.SetFloat("SettingsSFXSlider", 0.3f);
-            Harness.Run("hold LeftShift 1.1\nhold W 1");
-            Assert.True(cart.GetComponent<Rigidbody>().velocity.z > 30f);
+            Harness.Run("hold LeftShift 1.1");
+            HostInput.SetKey(KeyCode.W, true);
+            Harness.Run("wait 1");
             Assert.InRange(cart.GetComponent<VehicleNitro>().afterBurnerAudioSource.volume, 0.25f, 0.3f);
+            Harness.Run("hold W 0");
+            Assert.True(cart.GetComponent<Rigidbody>().velocity.z > 30f);
             Assert.Equal(0.5f, Find("Cart(Clone)/Dashboard/NitroGauge").GetComponent<UnityEngine.UI.Slider>().value, 1);
             Harness.Run("wait 4");
             Harness.Expect("Canvas/Announcement: Mittwoch!");
             Assert.Equal(PlayerGTA.PlayerMode.Human, gta.GetPlayerMode());
             Assert.True(cart == null);
+        }
+
+        [Fact]
+        public void ChargingTheNitroShowsOnePunThatLeavesLaterAnnouncementsUp()
+        {
+            Harness.EnterWorld();
+            Harness.Run("press C\nhold LeftShift 1.1\nhold W 1\nhold LeftShift 1.5");
+            Assert.StartsWith("Checkpoint!", Find("Canvas/Announcement").GetComponent<TMPro.TextMeshProUGUI>().text);
+        }
+
+        [Fact]
+        public void NitroStopsPushingAtTheVehiclesMaxVelocity()
+        {
+            Harness.EnterWorld();
+            Player.transform.Find("Characters/GolfCart").GetComponent<VehicleProperties>().maxVelocity = 10f;
+            Harness.Run("press C\nhold LeftShift 1.1\nhold W 1");
+            Assert.InRange(Find("Cart(Clone)").GetComponent<Rigidbody>().velocity.z, 9f, 11f);
         }
 
         [Fact]
