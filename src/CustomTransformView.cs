@@ -95,6 +95,7 @@ public class CustomTransformView : MonoBehaviour, IPunObservable
             if (m_firstTake)
             {
                 transform.position = m_NetworkPosition;
+                m_StoredPosition = m_NetworkPosition;
             }
 
             var networkRotation = stream.ReceiveNext();
@@ -110,6 +111,7 @@ public class CustomTransformView : MonoBehaviour, IPunObservable
             if (m_firstTake)
             {
                 transform.rotation = m_NetworkRotation;
+                m_StoredRotation = m_NetworkRotation;
             }
 
             m_firstTake = false;
