@@ -11,7 +11,8 @@ public class TriggerSFX : MonoBehaviour
         // Reacts only to the local player or the local player's car collider, not remote players.
         if (c.gameObject == TorriRio.PlayerRemoteSetup.localPlayerInstance || c == PlayerGTA.LocalPlayerCarCollider())
         {
-            // Restores the volume in case an earlier fade-out left it at zero.
+            // Stops a fade-out still running and restores the volume it lowered.
+            Sfx.DOKill();
             Sfx.volume = .9f;
             Sfx.Play();
         }
@@ -23,8 +24,7 @@ public class TriggerSFX : MonoBehaviour
         {
             if (StopOnLeave)
             {
-                // Fades out over 2 seconds, then stops. A re-entry during the fade plays again
-                // while the tween keeps lowering the volume.
+                // Fades out over 2 seconds, then stops. A re-entry during the fade stops the fade.
                 Sfx.DOFade(0f, 2f).OnComplete(() => { Sfx.Stop(); });
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for DOTween's shortcut extensions (DG.Tweening, DOTween library): move, rotate and fade tweens.
+// Stand-in for DOTween's shortcut extensions (DG.Tweening, DOTween library): move, rotate and fade tweens, and killing a target's tweens.
 using UnityEngine;
 
 namespace DG.Tweening
@@ -33,6 +33,11 @@ namespace DG.Tweening
             return new Tweener(target, duration,
                 () => start = target.volume,
                 t => target.volume = start + (endValue - start) * t);
+        }
+
+        public static int DOKill(this Component target)
+        {
+            return TweenRunner.Kill(target);
         }
     }
 }

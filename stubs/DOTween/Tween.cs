@@ -69,7 +69,7 @@ namespace DG.Tweening
 
     public class Tweener : Tween
     {
-        private readonly UnityEngine.Object target;
+        internal readonly UnityEngine.Object target;
         private readonly Action begin;
         private readonly Action<float> apply;
 
@@ -207,6 +207,11 @@ namespace DG.Tweening
         internal static void Remove(Tween t)
         {
             running.Remove(t);
+        }
+
+        internal static int Kill(UnityEngine.Object target)
+        {
+            return running.RemoveAll(t => t is Tweener && ((Tweener)t).target == target);
         }
 
         private static void Clear()
