@@ -17,6 +17,7 @@ public class TalkingHeads : MonoBehaviour
     public float eyeScale = 1;
 
     private int previousCenti;
+    private System.Random jitter;
 
     // Start is called before the first frame update
     void Start()
@@ -30,9 +31,9 @@ public class TalkingHeads : MonoBehaviour
         {
             Debug.LogError("playerLabel is null");
         }
-        // Seeds the shared random generator from the label length plus whole seconds since load,
-        // so heads with different names start their jitter differently.
-        UnityEngine.Random.InitState(playerLabel.GetComponent<TMP_Text>().text.Length + (int)Time.timeSinceLevelLoad);
+        // Each head draws its jitter from its own generator, seeded from the shared one, so heads
+        // jitter apart and the shared generator is never reseeded.
+        jitter = new System.Random(UnityEngine.Random.Range(int.MinValue, int.MaxValue));
     }
 
     void Update()
@@ -43,13 +44,16 @@ public class TalkingHeads : MonoBehaviour
         }
 
         if (isTalking){
+            if (playerLabel == null ){
+                return;
+            }
             playerLabel.GetComponent<TMP_Text>().color = new Color32(255, 255,255, 255);
             playerLabel.GetComponent<TMP_Text>().enableVertexGradient = true;
 
                 // Sine of time times 10 swings between -1 and 1, and the random offset adds 0,
                 // 0.1, 0.2, 0.3 or 0.4 (the int range excludes 5).
                 float anus = Mathf.Sin(Time.timeSinceLevelLoad * 10f);
-                float randowm = UnityEngine.Random.RandomRange(0, 5) * 0.1f;
+                float randowm = jitter.Next(0, 5) * 0.1f;
                 anus = anus + randowm;
                 // Width and height move in opposite directions; with anus at 1.4 the head becomes
                 // 0.58 wide and 1.42 tall.
@@ -64,7 +68,7 @@ public class TalkingHeads : MonoBehaviour
 
                 eyeRight.transform.localScale = new Vector3(curiosity, curiosity, curiosity);
         } else {
-            // Only this branch checks playerLabel; the talking branch dereferences it directly.
+            // A head without a label is left as it is, talking or not.
             if (playerLabel == null ){
                 return;
             }
