@@ -22,6 +22,12 @@ public class BarInstance : MonoBehaviour
             Debug.Log("Warning: " + this + " has no beer bottle prefabs and is automatically disabled.");
     }
 
+    // destroy
+    void OnDestroy()
+    {
+        instances.Remove(this);
+    }
+
     // initialization
     protected void Init()
     {

@@ -98,6 +98,16 @@ namespace Tests
         }
 
         [Fact]
+        public void LeavingTheWorldDropsItsOldBarsFromTheBarList()
+        {
+            Harness.EnterWorld();
+            Assert.NotEmpty(global::BarInstance.instances);
+            Harness.Run("press Escape\nclick Canvas/Menu/QuitButton\nclick Canvas/Menu/Quit/LeaveButton");
+            Harness.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 0, 10f, "scene 0");
+            Assert.Empty(global::BarInstance.instances);
+        }
+
+        [Fact]
         public void DubmarineSchnappsGoesDownAtOnceAndTakesOffAfterItsTime()
         {
             Harness.EnterWorld();
