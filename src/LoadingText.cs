@@ -22,12 +22,12 @@ public class LoadingText : MonoBehaviour
         // percentage goes to bar.value unchanged, so it must fit the slider's range.
         if (showLoadingBar)
         {
-            bar.enabled = true;
+            bar.gameObject.SetActive(true);
             bar.value = percentage;
         }
         else
         {
-            bar.enabled = false;
+            bar.gameObject.SetActive(false);
         }
     }
 
@@ -54,7 +54,7 @@ public class LoadingText : MonoBehaviour
     {
         text.text = "";
         bar.value = 0;
-        bar.enabled = false;
+        bar.gameObject.SetActive(false);
     }
     
 }
