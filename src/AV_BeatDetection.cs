@@ -134,7 +134,7 @@ public class AV_BeatDetection_Beat
 
         if (bandStart + bandWidth > spectrumSize)
         {
-            bandStart = spectrumSize - bandWidth;
+            bandStart = Math.Max(0, spectrumSize - bandWidth);
         }
 
         if (bandWidth < 1)
@@ -355,7 +355,7 @@ public class AV_BeatDetection : AudioVisualizationEffect
 
         Gizmos.color = Color.green;
 
-        for (int i = 0; i < SpectrumSize; i++)
+        for (int i = 0; spectrum != null && i < SpectrumSize; i++)
         {
             float height = spectrum[i] * debugHeight;
 

@@ -27,7 +27,7 @@ public class AV_SpectrumTest : MonoBehaviour
         Gizmos.matrix = transform.localToWorldMatrix;
         for (int i = 0; i < 50; i++)
         {
-            Gizmos.DrawWireCube(new Vector3(transform.position.x + minSize * i, transform.position.y, transform.position.z), new Vector3(minSize, minSize, minSize));
+            Gizmos.DrawWireCube(transform.InverseTransformPoint(new Vector3(transform.position.x + minSize * i, transform.position.y, transform.position.z)), new Vector3(minSize, minSize, minSize));
         }
     }
 
