@@ -14,18 +14,18 @@ public class BarManager : MonoBehaviour
     void Update()
     {
         int indexMy = -1;
-        if (knownBeerBottles.Count <= maxRigidBodies)
+        if (knownBeerBottles.Count > maxRigidBodies)
         {
             if (myBeerBottle != null)
                 indexMy = knownBeerBottles.IndexOf(myBeerBottle);
 
-            // Walks from the back, where the oldest bottles sit, removing until fewer than
+            // Walks from the back, where the oldest bottles sit, removing until no more than
             // maxRigidBodies remain. The local player's bottle is passed over.
             for (int i = knownBeerBottles.Count - 1; i >= 0; i--)
             {
                 if(i != indexMy)
                 {
-                    if (knownBeerBottles.Count < maxRigidBodies)
+                    if (knownBeerBottles.Count <= maxRigidBodies)
                         break;
 
                     knownBeerBottles.RemoveAt(i);

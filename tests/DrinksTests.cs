@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ThrownBottlesAreCappedBelowTheLimitKeepingTheOwnBottle()
+        public void ThrownBottlesAreCappedAtTheLimitKeepingTheOwnBottle()
         {
             Harness.EnterWorld();
             TorriRio.BarManager.knownBeerBottles.Clear();
@@ -123,7 +123,7 @@ namespace Tests
                 first = first ?? TorriRio.BarManager.myBeerBottle;
             }
             Harness.Run("wait 0.1");
-            Assert.Equal(4, TorriRio.BarManager.knownBeerBottles.Count);
+            Assert.Equal(5, TorriRio.BarManager.knownBeerBottles.Count);
             Assert.Equal(TorriRio.BarManager.myBeerBottle, TorriRio.BarManager.knownBeerBottles[0]);
             Assert.DoesNotContain(first, TorriRio.BarManager.knownBeerBottles);
         }

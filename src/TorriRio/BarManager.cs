@@ -29,19 +29,19 @@ namespace TorriRio
         {
             int myBottleIdx = -1;
 
-            if (knownBeerBottles.Count <= maxRigidBodies)
+            if (knownBeerBottles.Count > maxRigidBodies)
             {
                 if (myBeerBottle != null)
                     myBottleIdx = knownBeerBottles.IndexOf(myBeerBottle);
 
-                // Trims from the newest end down while at or above the cap, skipping this player's
+                // Trims from the back, the oldest end, while above the cap, skipping this player's
                 // own bottle.
                 for (int i = knownBeerBottles.Count - 1; i >= 0; --i)
                 {
                     if (i == myBottleIdx)
                         continue;
 
-                    if (knownBeerBottles.Count < maxRigidBodies)
+                    if (knownBeerBottles.Count <= maxRigidBodies)
                         break;
 
                     knownBeerBottles.RemoveAt(i);
