@@ -211,7 +211,7 @@ public class TTPlayerLogic : MonoBehaviour
 				}
                 
                 moveSpeed = mode == MoveMode.Run ? runSpeed : walkSpeed;
-                horizontalSpeed = cameraYaw.TransformDirection(horizontalSpeed);     // To camera's space
+                horizontalSpeed = cameraYaw.TransformDirection(Vector3.ClampMagnitude(horizontalSpeed, 1f));     // To camera's space
                 modelRotating = true;       // Start rotating model if there is horizontal player input.
             }
         }

@@ -87,6 +87,26 @@ namespace Tests
             }
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DiagonalKeysMoveNoFasterThanStraight(bool tt)
+        {
+            Scenes.UseTTAvatar = tt;
+            try
+            {
+                Harness.EnterWorld();
+                Harness.Run("hold W 1");
+                Vector3 straight = Player.transform.position;
+                Harness.Run("hold W+D 1");
+                Assert.Equal(straight.magnitude, Vector3.Distance(straight, Player.transform.position), 1);
+            }
+            finally
+            {
+                Scenes.UseTTAvatar = false;
+            }
+        }
+
         [Fact]
         public void WelcomeStaysThirtySecondsAndAnnouncementsTheirDuration()
         {

@@ -90,7 +90,7 @@ namespace TorriRio
 
                     // Converts input into world space so forward follows the camera yaw rather
                     // than the body.
-                    directionInput = cameraYaw.TransformDirection(directionInput);
+                    directionInput = cameraYaw.TransformDirection(Vector3.ClampMagnitude(directionInput, 1f));
                     movement = directionInput * speed;
                 }
             }
