@@ -79,6 +79,20 @@ namespace Tests
             Assert.Equal(1f, RenderSettings.ambientIntensity, 2);
         }
 
+        [Theory]
+        [InlineData("sun")]
+        [InlineData("moon")]
+        public void AmbientAndReflectionFollowTheNightWithoutALight(string light)
+        {
+            Harness.EnterWorld();
+            var cycle = UnityEngine.Object.FindObjectOfType<TorriRio.DayNightCycle>();
+            Hour(cycle, 12f);
+            Set(cycle, light, null);
+            Hour(cycle, 23f);
+            Assert.Equal(0.01f, RenderSettings.ambientIntensity, 3);
+            Assert.Equal(0.01f, RenderSettings.reflectionIntensity, 3);
+        }
+
         [Fact]
         public void StreamPlaysChoicesUpdatesItsPlaylistAndFollowsDistance()
         {

@@ -116,10 +116,10 @@ public class DayNightCycle : MonoBehaviour {
 			moon.intensity = Mathf.Clamp01((transform.forward.y) * 10);
 			moon.enabled = moon.intensity != 0;
 		}
-		RenderSettings.ambientIntensity = Mathf.Lerp(nightAmbientIntensity, dayAmbientIntensity, sun.intensity);
+		RenderSettings.ambientIntensity = Mathf.Lerp(nightAmbientIntensity, dayAmbientIntensity, sun != null ? sun.intensity : 0f);
 		// Fog follows the moon, not the sun.
-		RenderSettings.fogDensity = Mathf.Lerp(dayFogDensity, nightFogDensity, moon.intensity);
-		RenderSettings.fogColor = Color.Lerp(dayFogColor, nightFogColor, moon.intensity);
+		RenderSettings.fogDensity = Mathf.Lerp(dayFogDensity, nightFogDensity, moon != null ? moon.intensity : 0f);
+		RenderSettings.fogColor = Color.Lerp(dayFogColor, nightFogColor, moon != null ? moon.intensity : 0f);
 		// Modifiers apply in array order: ambient is multiplied, and fog blends toward the
 		// override by tint alpha, so alpha 0 leaves fog unchanged.
 		foreach(IAmbientModifier modifier in ambientModifiers) {
