@@ -64,11 +64,11 @@ namespace Example
                 new SunPosition(18f, 30f, 260f), new SunPosition(21.5f, 0f, 310f),
             });
 
-            // The hall: a box volume tagged for IndoorAmbientControl (it reads the collider's centre as a world point).
+            // The hall: a box volume tagged for IndoorAmbientControl.
             var hall = Make<BoxCollider>("IndoorVolume", null);
             hall.tag = "AmbientModifier";
             hall.isTrigger = true;
-            hall.center = new Vector3(14f, 2f, -16f);
+            hall.transform.position = new Vector3(14f, 2f, -16f);
             hall.size = new Vector3(8f, 6f, 8f);
 
             var lamps = Make<NightLight>("StreetLights", null);

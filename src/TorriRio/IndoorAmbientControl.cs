@@ -31,13 +31,13 @@ namespace TorriRio
             {
                 // The camera's offset per axis beyond the box's half-size. The largest axis is the
                 // box distance, and it is negative inside.
-                Vector3 dist = Camera.main.transform.position - volume.GetComponent<BoxCollider>().center;
+                Vector3 dist = volume.transform.InverseTransformPoint(Camera.main.transform.position) - volume.GetComponent<BoxCollider>().center;
 
                 dist.x = Mathf.Abs(dist.x);
                 dist.y = Mathf.Abs(dist.y);
                 dist.z = Mathf.Abs(dist.z);
 
-                dist -= volume.GetComponent<BoxCollider>().size * 0.5f;
+                dist = Vector3.Scale(dist - volume.GetComponent<BoxCollider>().size * 0.5f, volume.transform.lossyScale);
 
                 float plotted = Mathf.Max(Mathf.Max(dist.x, dist.y), dist.z);
 
