@@ -327,14 +327,14 @@ public class PlayerGTA : TorriRio.Player_MonoBehaviour
 
 	public GameObject CarObject => carModel;
 
-	public void ResetCar(Transform dest)
+	public void ResetCar(Vector3 position, Quaternion rotation)
 	{
 		if (playerMode != PlayerMode.Car)
 		{
 			return;
 		}
-		carInstance.transform.position = dest.transform.position;
-		carInstance.transform.rotation = dest.transform.rotation;
+		carInstance.transform.position = position;
+		carInstance.transform.rotation = rotation;
 		carInstance.GetComponent<VehicleController>().ResetVehicle();
 	}
 

@@ -213,6 +213,32 @@ namespace Tests
         }
 
         [Fact]
+        public void RespawnKeysWorkAfterTheWorldIsLoadedAgain()
+        {
+            Harness.EnterWorld();
+            Harness.Run("press Escape\nclick Canvas/Menu/QuitButton\nclick Canvas/Menu/Quit/LeaveButton");
+            Harness.Until(() => Harness.Shown("Canvas/SignIn"), 10f, "the sign-in button");
+            Harness.Run("click Canvas/SignIn");
+            Harness.Until(() => Harness.Shown("Canvas/ChooseWorld"), 30f, "the world choice");
+            Harness.Run("click Canvas/ChooseWorld/EWERK");
+            Harness.Until(() => Player != null, 30f, "the local player");
+            Harness.Run("press F6");
+            Near(new Vector3(20f, 0f, 20f), Player.transform.position);
+        }
+
+        [Fact]
+        public void ACarWithoutAStartPositionRespawnsAtTheStartPose()
+        {
+            Harness.EnterWorld();
+            UnityEngine.Object.Destroy(Find("PlayerStartPos"));
+            Harness.Run("press C\nhold LeftShift 1.1\nhold W 1");
+            Transform car = Find("Cart(Clone)").transform;
+            Assert.True(car.position.z > 1f);
+            Harness.Run("press F5");
+            Near(Vector3.zero, car.position);
+        }
+
+        [Fact]
         public void CapsLockMakesWalkingTheDefault()
         {
             Harness.EnterWorld();

@@ -15,8 +15,7 @@ namespace TorriRio
         private float sessionMarkerTimeout = 0;
 
         /// <summary>
-        /// Static and appended on every enable without clearing, so the same collider can be listed
-        /// more than once.
+        /// Static, and filled again from the scene's tagged volumes on every enable.
         /// </summary>
         private static List<BoxCollider> killVolumes = new List<BoxCollider>();
 
@@ -34,6 +33,7 @@ namespace TorriRio
         }
         void OnEnable()
         {
+            killVolumes.Clear();
             GameObject[] gos = GameObject.FindGameObjectsWithTag("KillVolume");
             for (int i = 0; i < gos.Length; i++)
             {
@@ -49,8 +49,8 @@ namespace TorriRio
         {
             if (GetComponent<PlayerGTA>().GetPlayerMode() == PlayerGTA.PlayerMode.Car)
             {
-                // In a car, dest must not be null.
-                GetComponent<PlayerGTA>().ResetCar(dest.transform);
+                // In a car without a destination, the car goes back to the start pose.
+                GetComponent<PlayerGTA>().ResetCar(dest != null ? dest.transform.position : startP, dest != null ? dest.transform.rotation : startR);
             }
             else
             {

@@ -15,7 +15,8 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return gameObjectField; } }
 
-        public Transform transform { get { return gameObjectField.transformField; } }
+        // A destroyed component's transform throws, as in Unity.
+        public Transform transform { get { if (destroyed) throw new MissingReferenceException(); return gameObjectField.transformField; } }
 
         public string tag
         {
@@ -93,5 +94,9 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
+    }
+
+    public class MissingReferenceException : Exception
+    {
     }
 }
