@@ -53,7 +53,7 @@ public class BodilyFunction : MonoBehaviourPunCallbacks, IPunObservable
 				}
 				else
 				{
-					inactiveTimer += Time.deltaTime;
+					if (!wantsActive) inactiveTimer += Time.deltaTime;
 					// The budget resets only after staying released longer than timeout.
 					if (inactiveTimer > timeout) activeTimer = 0f;
 					if (wantsActive && activeTimer < maxDuration)

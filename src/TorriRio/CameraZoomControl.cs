@@ -77,7 +77,7 @@ public class CameraZoomControl : Player_LocalMonoBehaviour {
 			if (Input.GetKeyDown (stepDown)) zoomLevel--;
 			if (Input.GetKeyDown (stepUp)) zoomLevel++;
 			zoomLevel =
-				Mathf.Clamp (zoomLevel - Input.GetAxis (mouseAxis), 0, cameraZoomLevels.Length - 1);
+				Mathf.Clamp (zoomLevel, 0, cameraZoomLevels.Length - 1);
 			// The whole part picks a level and the fraction blends towards the next, e.g. 1.25 is
 			// a quarter of the way from level 1 to level 2.
 			int index = (int)zoomLevel;

@@ -31,6 +31,7 @@ namespace TorriRio
         private UnityEngine.AudioClip[] slurpSounds = new UnityEngine.AudioClip[0];
 
         private float aniT = 0.0f;
+        private Coroutine drinkAnimation;
         [UnityEngine.SerializeField]
         private Animator animator;
 
@@ -96,7 +97,8 @@ namespace TorriRio
             drunkenness = Mathf.Clamp01(drunkenness);
             // Resets the grace period; sobering only starts once this timer runs out.
             saturationTimer = saturationTime;
-            StartCoroutine(DrinkAnimation());
+            if (drinkAnimation != null) StopCoroutine(drinkAnimation);
+            drinkAnimation = StartCoroutine(DrinkAnimation());
             swigs--;
             // The last swig turns the held prop into a free physics object thrown up and forward,
             // then releases it so another drink can be spawned.

@@ -94,6 +94,11 @@ namespace UnityEngine
             return EngineHost.StartCoroutine(this, routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.stopped = true;
+        }
+
     }
 
     public class MissingReferenceException : Exception
