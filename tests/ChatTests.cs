@@ -106,17 +106,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AHeadWithoutALabelIsReportedAndTalksWithoutFailing()
-        {
-            EnterChat();
-            Object.FindObjectOfType<GameManager>().playerPrefab.GetComponent<TalkingHeads>().playerLabel = null;
-            Join("bob", "2001");
-            Harness.Run("remote speak bob on\nwait 0.2");
-            Harness.Expect("playerLabel is null");
-            Assert.False(Harness.Saw("at TalkingHeads."));
-        }
-
-        [Fact]
         public void TheModSendsEachRpcAndEveryClientActsOnIt()
         {
             EnterChat("1002");

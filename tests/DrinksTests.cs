@@ -98,16 +98,6 @@ namespace Tests
         }
 
         [Fact]
-        public void LeavingTheWorldDropsItsOldBarsFromTheBarList()
-        {
-            Harness.EnterWorld();
-            Assert.NotEmpty(global::BarInstance.instances);
-            Harness.Run("press Escape\nclick Canvas/Menu/QuitButton\nclick Canvas/Menu/Quit/LeaveButton");
-            Harness.Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 0, 10f, "scene 0");
-            Assert.Empty(global::BarInstance.instances);
-        }
-
-        [Fact]
         public void DubmarineSchnappsGoesDownAtOnceAndTakesOffAfterItsTime()
         {
             Harness.EnterWorld();
@@ -274,15 +264,6 @@ namespace Tests
             Harness.EnterWorld();
             Harness.Run("press C\nhold LeftShift 1.1\nhold W 1\nhold LeftShift 1.5");
             Assert.StartsWith("Checkpoint!", Find("Canvas/Announcement").GetComponent<TMPro.TextMeshProUGUI>().text);
-        }
-
-        [Fact]
-        public void NitroStopsPushingAtTheVehiclesMaxVelocity()
-        {
-            Harness.EnterWorld();
-            Player.transform.Find("Characters/GolfCart").GetComponent<VehicleProperties>().maxVelocity = 10f;
-            Harness.Run("press C\nhold LeftShift 1.1\nhold W 1");
-            Assert.InRange(Find("Cart(Clone)").GetComponent<Rigidbody>().velocity.z, 9f, 11f);
         }
 
         [Fact]

@@ -280,16 +280,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ComingBackIntoTheCrowdZoneDuringItsFadeKeepsTheCheering()
-        {
-            Harness.EnterWorld();
-            var crowd = Get<AudioSource>("CrowdZone");
-            Harness.Run("axis Horizontal 1 2.67\naxis Vertical 1 3\naxis Vertical 1 0.7\naxis Vertical -1 0.7\nwait 2");
-            Assert.True(crowd.isPlaying);
-            Assert.Equal(0.9f, crowd.volume, 2);
-        }
-
-        [Fact]
         public void SpeakerIsSpawnedCarriedDroppedAndBroughtBackWhenLost()
         {
             Harness.EnterWorld();

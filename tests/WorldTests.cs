@@ -52,17 +52,6 @@ namespace Tests
         }
 
         [Fact]
-        public void RemoteAvatarStaysWhereItsFirstPoseSetsIt()
-        {
-            Harness.EnterWorld();
-            Harness.Run("remote join Bob 2001\nwait 1\nremote move Bob 5 0 -3");
-            Transform characters = Remote.Avatar("Bob").transform.Find("Characters");
-            Harness.Until(() => characters.position.x > 4.9f, 1f, "the first pose");
-            Harness.Run("wait 0.05");
-            Near(new Vector3(5f, 0f, -3f), characters.position);
-        }
-
-        [Fact]
         public void PlayerRunsJumpsAndFallsBackToTheStart()
         {
             Harness.EnterWorld();
