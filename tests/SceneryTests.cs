@@ -20,6 +20,12 @@ namespace Tests
     {
         static readonly string SavedPlaylist = Path.Combine("MelsaVo_Data", "Resources", "playlist.json");
 
+        // The world scene makes the build's data folder; these tests touch its playlist before the first world.
+        static SceneryTests()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(SavedPlaylist));
+        }
+
         static GameObject Player
         {
             get { return PlayerRemoteSetup.localPlayerInstance; }
