@@ -61,13 +61,13 @@ public class AV_BeatDetection_Beat
             // power avg
             case DetectionType.power:
                 overTheLimit /= bandWidth;
-                overTheLimit = (float) Mathf.Pow(overTheLimit, 2);
+                overTheLimit = Mathf.Pow(overTheLimit, 2);
                 break;
 
             // log10 avg
             case DetectionType.log10:
                 overTheLimit /= bandWidth;
-                overTheLimit = (float) Mathf.Log10(overTheLimit);
+                overTheLimit = Mathf.Log10(overTheLimit);
                 break;
 
             // sum

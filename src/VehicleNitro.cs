@@ -243,7 +243,7 @@ public class VehicleNitro : MonoBehaviour
         if (infiniteFuel_IF_statement == false)
         {
             // Random message once the recharge starts
-            int roll = (int) Random.Range(0, nitropuns.Length);
+            int roll = Random.Range(0, nitropuns.Length);
             if (!recharging)
                 Announcement.announcement = nitropuns[roll];
             
