@@ -16,7 +16,6 @@ public class Boozedrome : MonoBehaviour
         {
             totalLength += t.length;
         }
-        double _ = new DateTimeOffset(DateTime.UtcNow).ToUnixTimeMilliseconds() * 0.001 % totalLength;
         Kick();
     }
 

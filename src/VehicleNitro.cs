@@ -70,8 +70,6 @@ public class VehicleNitro : MonoBehaviour
     {
         //get vehicle properties
         VehicleProperties vehicleProperties = PlayerGTA.LocalInstance.carModel.GetComponent<VehicleProperties>();
-        // Read but never used below.
-        int carIndex = (PlayerGTA.LocalInstance.CarIndex);
         
         //Get audio value
         maxVolume = PlayerPrefs.GetFloat("SettingsSFXSlider");
