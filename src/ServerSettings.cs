@@ -70,44 +70,44 @@ public class ServerSettings : MonoBehaviour
                 }
                 else
                 {
-                    JSONNode jSONNode;
-                    jSONNode = JSON.Parse(www.downloadHandler.text);
+                    JSONNode settings;
+                    settings = JSON.Parse(www.downloadHandler.text);
 
 
-                    Debug.Log(jSONNode);
+                    Debug.Log(settings);
 
                     // Three fields are required; when any is missing the attempt counts as a
                     // failure and is retried.
-                    if (jSONNode["version"] != null && jSONNode["region"] != null && jSONNode["maxNrOfPlayers"] != null)
+                    if (settings["version"] != null && settings["region"] != null && settings["maxNrOfPlayers"] != null)
                     {
-                        minimalVersion = jSONNode["version"];
-                        region = jSONNode["region"];
-                        maxNrOfPlayers = jSONNode["maxNrOfPlayers"];
+                        minimalVersion = settings["version"];
+                        region = settings["region"];
+                        maxNrOfPlayers = settings["maxNrOfPlayers"];
 
-                        if (jSONNode["messageOfTheDay"] != null)
+                        if (settings["messageOfTheDay"] != null)
                         {
-                            messageOfTheDay = jSONNode["messageOfTheDay"];
+                            messageOfTheDay = settings["messageOfTheDay"];
                         }
 
-                        if (jSONNode["slideCount"] != null)
+                        if (settings["slideCount"] != null)
                         {
-                            slideCount = jSONNode["slideCount"];
+                            slideCount = settings["slideCount"];
                         }
 
-                        if (jSONNode["streamEnabled"] != null)
+                        if (settings["streamEnabled"] != null)
                         {
                             // Only the exact string "1" enables streaming; any other value turns
                             // it off.
-                            streamEnabled = jSONNode["streamEnabled"] == "1" ? 1 : 0;
+                            streamEnabled = settings["streamEnabled"] == "1" ? 1 : 0;
                         }
 
                         // slideCount may keep the inspector value if the server sends none;
                         // missing slides are logged and skipped.
                         for (int i = 0; i < slideCount; i++)
                         {
-                            if (jSONNode["slide_" + i] != null)
+                            if (settings["slide_" + i] != null)
                             {
-                                PlayerPrefs.SetString("slide_" + i, "https://www.gameserver.example/gameclient/clientdata/beamslides/" + jSONNode["slide_" + i]);
+                                PlayerPrefs.SetString("slide_" + i, "https://www.gameserver.example/gameclient/clientdata/beamslides/" + settings["slide_" + i]);
                             }
                             else
                             {
@@ -115,9 +115,9 @@ public class ServerSettings : MonoBehaviour
                             }
                         }
 
-                        if (jSONNode["boozedrome"] != null)
+                        if (settings["boozedrome"] != null)
                         {
-                            PlayerPrefs.SetString("boozedrome", "https://www.gameserver.example/gameclient/clientdata/boozedrome/" + jSONNode["boozedrome"]);
+                            PlayerPrefs.SetString("boozedrome", "https://www.gameserver.example/gameclient/clientdata/boozedrome/" + settings["boozedrome"]);
                         }
 
                         // Writes the merged values to PlayerPrefs and sets ServerSettingsFinished.
