@@ -70,8 +70,6 @@ public class VehicleNitro : MonoBehaviour
     {
         //get vehicle properties
         VehicleProperties vehicleProperties = PlayerGTA.LocalInstance.carModel.GetComponent<VehicleProperties>();
-        // Read but never used below.
-        int carIndex = (PlayerGTA.LocalInstance.CarIndex);
         
         //Get audio value
         maxVolume = PlayerPrefs.GetFloat("SettingsSFXSlider");
@@ -243,7 +241,7 @@ public class VehicleNitro : MonoBehaviour
         if (infiniteFuel_IF_statement == false)
         {
             // Random message once the recharge starts
-            int roll = (int) Random.Range(0, nitropuns.Length);
+            int roll = Random.Range(0, nitropuns.Length);
             if (!recharging)
                 Announcement.announcement = nitropuns[roll];
             
