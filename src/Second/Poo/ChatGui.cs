@@ -200,7 +200,7 @@ namespace Second.Poo
         }
 
         private bool IsInitialized;
-        public void DoPhononChat()
+        public void DoPhotonChat()
         {
             chatAppSettings = PhotonNetwork.PhotonServerSettings.AppSettings;
 
@@ -264,7 +264,7 @@ namespace Second.Poo
             {
                 // Photon Chat connects once, when this client first appears in a voice channel.
                 // Until then IsInitialized stays false and Update does nothing.
-                DoPhononChat();
+                DoPhotonChat();
             }        
         }
 
@@ -507,7 +507,7 @@ namespace Second.Poo
             UpdatePlayerList();
         }
 
-        //called by Phonon event:
+        //called by Photon event:
         public void OnDisconnected()
         {
         }
