@@ -39,12 +39,12 @@ public class AudioVizDebugGizmo : AudioVisualizationEffect
             float scale = Mathf.Pow(data[i] * Scale, Power);
             // Bar i sits BarWidth * i along x and is centred at half its height, so its base stays
             // at y 0, e.g. BarWidth 0.1 and i 3 give x 0.3.
-            Vector3 barScale = new Vector3(this.BarWidth * i, scale/2, 0);
+            Vector3 barPosition = new Vector3(this.BarWidth * i, scale/2, 0);
 
             Gizmos.color = Color.green;
             // Draw the visualization part.
             Gizmos.DrawCube(
-                Vector3.Scale(barScale + transform.position, transform.localScale),
+                Vector3.Scale(barPosition + transform.position, transform.localScale),
                 Vector3.Scale(new Vector3(BarWidth, scale, 0.2f), transform.localScale)
                 );
           
