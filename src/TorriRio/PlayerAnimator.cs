@@ -97,9 +97,9 @@ public class PlayerAnimator : Player_LocalMonoBehaviour {
 
 	int ParseEmoteButton() {
 		for (int i = 0; i < 10; i++) {
-			// Keypad (256+i) and top-row (48+i) digits both count, and digit 0 returns 1 so that 0
+			// Keypad and top-row digits both count, and digit 0 returns 1 so that 0
 			// can mean no key.
-			if (Input.GetKeyDown ((KeyCode)(256 + i)) | Input.GetKeyDown ((KeyCode)(48 + i))) {
+			if (Input.GetKeyDown (KeyCode.Keypad0 + i) | Input.GetKeyDown (KeyCode.Alpha0 + i)) {
 				return i + 1;
 			}
 		}
