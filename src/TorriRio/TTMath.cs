@@ -9,7 +9,7 @@ namespace TorriRio
         {
             // Truncation keeps the sign of x. TruncMod(-1.25, 1) is -0.25, where Math.Mod gives
             // 0.75.
-            return x - y * (float)System.Math.Truncate((double)(x / y));
+            return x - y * (float)System.Math.Truncate(x / y);
         }
     }
 }
