@@ -93,13 +93,12 @@ namespace TorriRio.UI
             scrollRect.vertical = this.enableVerticalScroll;
         
             var viewportRect = this.Viewport().Geometry();
-            var scrollRectTrans = this.instance.GetComponent<ScrollRect>();
             // Each scrollbar is sized to the viewport's width or height so it spans it along its
             // edge. A disabled direction also hides its scrollbar.
-            scrollRectTrans.horizontalScrollbar.GetComponent<RectTransform>().SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, 0, viewportRect.width);
-            scrollRectTrans.horizontalScrollbar.gameObject.SetActive(scrollRect.horizontal);
-            scrollRectTrans.verticalScrollbar.GetComponent<RectTransform>().SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 0, viewportRect.height);
-            scrollRectTrans.verticalScrollbar.gameObject.SetActive(scrollRect.vertical);
+            scrollRect.horizontalScrollbar.GetComponent<RectTransform>().SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, 0, viewportRect.width);
+            scrollRect.horizontalScrollbar.gameObject.SetActive(scrollRect.horizontal);
+            scrollRect.verticalScrollbar.GetComponent<RectTransform>().SetInsetAndSizeFromParentEdge(RectTransform.Edge.Top, 0, viewportRect.height);
+            scrollRect.verticalScrollbar.gameObject.SetActive(scrollRect.vertical);
         }
 
         public override void Sync()
