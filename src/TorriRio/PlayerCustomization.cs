@@ -110,9 +110,8 @@ public class PlayerCustomization : MonoBehaviour {
 		// Shirt alpha is forced to 1.
 		if (shirtColor.a < 1) shirtColor.a = 1;
 		shirtMaterial.color = shirtColor;
-		float shirtLength = data.shirtLength;
 
-		shirtMaterial.SetFloat ("_Cutoff", shirtLength);
+		shirtMaterial.SetFloat ("_Cutoff", data.shirtLength);
 		
 		// Hair color
 		foreach(var hair in hairMaterials) {

@@ -105,8 +105,7 @@ namespace TorriRio
 
             // Grounding is read after Move, since CharacterController.isGrounded reflects the last
             // Move call.
-            bool debouncedIsGrounded = characterController.isGrounded;
-            if (debouncedIsGrounded) // reset jumps
+            if (characterController.isGrounded) // reset jumps
             {
                 if (SecretOkkieSniper.OkkiesFound() >= 20)
                 {
